@@ -1,0 +1,381 @@
+using UnityEngine;
+using TMPro;
+using TMPro.Examples;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using System.Collections;
+
+public class IconMover : MonoBehaviour
+{
+    public bool movable;
+    public float speed, maxScale, minScale;
+    RawImage ri; TextMeshProUGUI t; WarpTextExample tc;
+    bool waiting;
+    ColorStateBodypart csbText, csbOutline;
+    [HideInInspector]public Color def = Color.white;
+    public float outlineWidth = 0.25f;
+    float speedForPlatforms;
+    bool outline = true;
+
+    private void Awake()
+    {
+
+        EventsManager.OnMoveHorizontal += MoveHorizontal;
+        EventsManager.OnMoveVertical += MoveVertical;
+        EventsManager.OnScaleHorizontal += ScaleHorizontal;
+        EventsManager.OnScaleVertical += ScaleVertical;
+        EventsManager.OnRotate += Rotate;
+        EventsManager.OnLayerColorChange += ChangeColor;
+        EventsManager.OnLayerFontChange += ChangeFont;
+        EventsManager.OnLayerCurveChange += ChangeCurve;
+        EventsManager.OnLayerOutlineChange += ChangeOutline;
+
+        csbText = new ColorStateBodypart();
+        csbOutline = new ColorStateBodypart();
+
+        if (transform.childCount > 0)
+        {
+            ri = transform.GetChild(0).GetComponent<RawImage>();
+            t = transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+            tc = transform.GetChild(0).GetComponent<WarpTextExample>();
+        }
+
+        if (t != null)
+        {
+            def = t.color;
+        }
+    }
+
+    public ColorStateBodypart ReturnColors(bool outlineCSB)
+    {
+        if (outlineCSB)
+        {
+            return csbOutline;
+        }
+        return csbText;
+    }
+
+    public void SetMovable(bool t)
+    {
+        movable = t;
+        waiting = t;
+
+        if (movable)
+        {
+            StartCoroutine(SelectedLayer());
+        }
+        else
+        {
+            StopCoroutine(SelectedLayer());
+            ResetColors();
+        }
+    }
+
+    void Update()
+    {
+        
+    }
+
+    public void MoveUp()
+    {
+        transform.position = new Vector3(transform.position.x, transform.position.y + speed * Time.deltaTime, transform.position.z);
+    }
+    public void MoveDown()
+    {
+        transform.position = new Vector3(transform.position.x, transform.position.y - speed * Time.deltaTime, transform.position.z);
+    }
+    public void MoveLeft()
+    {
+        transform.position = new Vector3(transform.position.x - speed * Time.deltaTime, transform.position.y, transform.position.z);
+    }
+    public void MoveRight()
+    {
+        transform.position = new Vector3(transform.position.x + speed * Time.deltaTime, transform.position.y, transform.position.z);
+    }
+
+    public void ScaleUp()
+    {
+        transform.localScale += transform.localScale * Time.deltaTime;
+    }
+    public void ScaleDown()
+    {
+        transform.localScale -= transform.localScale * Time.deltaTime;
+    }
+    public void Rotate()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            transform.Rotate(Vector3.forward, ToolsManager.instance.rotation / 15f);
+        }
+    }
+    public void MoveHorizontal()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+
+            speedForPlatforms = Time.deltaTime;
+            transform.position = new Vector3(transform.position.x - ToolsManager.instance.horizontal * speedForPlatforms, transform.position.y, transform.position.z);
+        }
+    }
+    public void MoveVertical()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            speedForPlatforms = Time.deltaTime;
+            transform.position = new Vector3(transform.position.x, transform.position.y - ToolsManager.instance.vertical * speedForPlatforms, transform.position.z);
+        }
+    }
+    public void ScaleHorizontal()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            Scale(ToolsManager.instance.horizontalScale, ToolsManager.instance.verticalScale);
+        }
+    }
+    public void ScaleVertical()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            Scale(ToolsManager.instance.horizontalScale, ToolsManager.instance.verticalScale);
+        }
+    }
+
+    void Scale(float h, float v)
+    {
+        if (Mathf.Abs(h) - Mathf.Abs(v) > 0)
+        {
+            if (h < 0)
+            {
+                if (transform.localScale.x > minScale)
+                {
+                    transform.localScale += transform.localScale * ToolsManager.instance.horizontalScale * Time.deltaTime;
+                }
+                else
+                {
+                    transform.localScale = new Vector3(minScale, minScale, minScale);
+                }
+            }
+            else
+            {
+                if (transform.localScale.x < maxScale)
+                {
+                    transform.localScale += transform.localScale * ToolsManager.instance.horizontalScale * Time.deltaTime;
+                }
+            }
+        }
+        else
+        {
+            if (v < 0)
+            {
+                if (transform.localScale.x > minScale)
+                {
+                    transform.localScale += transform.localScale * ToolsManager.instance.verticalScale * Time.deltaTime;
+                }
+                else
+                {
+                    transform.localScale = new Vector3(minScale, minScale, minScale);
+                }
+            }
+            else
+            {
+                if (transform.localScale.x < maxScale)
+                {
+                    transform.localScale += transform.localScale * ToolsManager.instance.verticalScale * Time.deltaTime;
+                }
+            }
+        }
+    }
+
+    void ResetColors()
+    {
+        if (ri != null)
+        {
+            ri.color = Color.white;
+        }
+        if (t != null)
+        {
+            t.color = def;
+        }
+    }
+
+    IEnumerator SelectedLayer()
+    {
+        bool one = true, two = false;
+        while (waiting)
+        {
+            if (ri != null)
+            {
+                if (ri.color != Color.red && one)
+                {
+                    ri.color = Color.Lerp(ri.color, Color.red, 0.5f);
+                }
+                else
+                {
+                    one = false;
+                    two = true;
+                }
+                if (ri.color != Color.white && two)
+                {
+                    ri.color = Color.Lerp(ri.color, Color.white, 0.5f);
+                }
+                else
+                {
+                    one = true;
+                    two = false;
+                }
+            }
+
+            if (t != null)
+            {
+                if (t.color != Color.red && one)
+                {
+                    t.color = Color.Lerp(t.color, Color.red, 0.5f);
+                }
+                else
+                {
+                    one = false;
+                    two = true;
+                }
+                if (t.color != Color.white && two)
+                {
+                    t.color = Color.Lerp(t.color, Color.white, 0.5f);
+                }
+                else
+                {
+                    one = true;
+                    two = false;
+                }
+            }
+            yield return null;
+        }
+        yield return null;
+    }
+
+    public void ChangeColor()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            if (t != null)
+            {
+
+                if (LayerEdit.instance.colorPressed == 1)
+                {
+                    csbText = new ColorStateBodypart(ColorSlider.csb);
+                    t.color = ColorManager.instance.layerText;
+                    def = t.color;
+                }
+                else
+                {
+                    csbOutline = new ColorStateBodypart(ColorSlider.csb);
+                    t.GetComponent<TextMeshProUGUI>().fontMaterial.SetColor("_OutlineColor", ColorManager.instance.layerOutlineText);
+                    EventsManager.ExecOnLayerFontChange();
+                }
+            }
+        }
+    }
+
+    public void ChangeFont()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            if (t != null)
+            {
+                FontManager.outlineLayer = outline;
+                FontManager.instance.ChangeFont(t.gameObject, outlineWidth, 2);
+            }
+        }
+    }
+
+    public void ChangeOutline()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            if (t != null)
+            {
+                outline = LayerEdit.outlineLayer;
+
+                FontManager.outlineLayer = outline;
+
+                FontManager.instance.ChangeFont(t.gameObject, outlineWidth, 2);
+            }
+        }
+    }
+
+    public void ChangeCurve()
+    {
+        if (movable)
+        {
+            if (waiting)
+            {
+                StopCoroutine(SelectedLayer());
+                waiting = false;
+                ResetColors();
+            }
+            if (tc != null)
+            {
+                tc.CurveScale = LayerEdit.instance.curve.value;
+            }
+        }
+    }
+
+    void OnDestroy()
+    {
+        EventsManager.OnMoveHorizontal -= MoveHorizontal;
+        EventsManager.OnMoveVertical -= MoveVertical;
+        EventsManager.OnScaleHorizontal -= ScaleHorizontal;
+        EventsManager.OnScaleVertical -= ScaleVertical;
+        EventsManager.OnRotate -= Rotate;
+        EventsManager.OnLayerColorChange -= ChangeColor;
+        EventsManager.OnLayerFontChange -= ChangeFont;
+        EventsManager.OnLayerCurveChange -= ChangeCurve;
+        EventsManager.OnLayerOutlineChange -= ChangeOutline;
+    }
+}

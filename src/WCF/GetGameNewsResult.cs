@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace WCF
+{
+	[System.Serializable]
+	public class GetGameNewsResult
+	{
+		public List<GameNewsComment> GameNewsComments;
+		public List<GameNewsContent> GameNewsContents;
+		[SerializeField]
+		private string GameNewsDate;
+		private System.DateTime _GameNewsDate;
+		public string GameNewsUid;
+		public List<int> Languages;
+		public GetGameNewsResult()
+	    {
+	    }
+
+		public System.DateTime gameNewsDate 
+		{
+			get 
+			{
+				if(_GameNewsDate.Year == 1)
+				{
+					// "/Date(1512933147040+0130)/"
+					_GameNewsDate = new DateTime(1970, 1, 1);
+					_GameNewsDate = _GameNewsDate
+						.AddMilliseconds(long.Parse(GameNewsDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+					_GameNewsDate = _GameNewsDate
+						.AddHours(float.Parse(GameNewsDate.Split(')')[0].Split('+')[1])/100);
+				}
+				return _GameNewsDate;
+			}
+		}
+	}
+}
