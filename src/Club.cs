@@ -1,4 +1,3 @@
-using Encrypt;
 using System;
 using WCF;
 using System.Collections.Generic;

@@ -82,12 +82,11 @@ public class DataManagerJersey : MonoBehaviour
     {
         if (DataFetcher.GuestMode)
         {
-            var saveToKey = string.Empty;
             string saveToFolder = string.Empty;
 
             if (GameManager.loaded)
             {
-                saveToKey = "Save" + GameManager.loadNumber;
+                saveToFolder = Application.persistentDataPath + "/zxcv/" + GameManager.loadNumber + "/";
             }
             else
             {

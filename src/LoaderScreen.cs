@@ -89,13 +89,17 @@ public class LoaderScreen : MonoBehaviour
     private IEnumerator WaitALittle()
     {
         yield return new WaitForSeconds(0.5f);
+        ZenvirixCMS.Instance.ShowAdInLoading();
     }
 
     public void DisableLoading()
     {
+        loadingScreenObject.SetActive(false);
     }
 
     public void StartCameraAnimation()
     {
+        if (GameManager.instance != null)
+            GameManager.instance.uiManager.animationManager.StartCamera();
     }
 }

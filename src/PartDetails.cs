@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UI.Image.Experimental;
 
 [Serializable]
 public class PartDetails

@@ -1,4 +1,3 @@
-using MiniJSON;
 using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.UI;

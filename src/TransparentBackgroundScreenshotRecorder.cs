@@ -40,6 +40,11 @@ public class TransparentBackgroundScreenshotRecorder : MonoBehaviour {
         CacheAndInitialiseFields();
     }
 
+    void OnEnable()
+    {
+        StartCoroutine(CaptureFrame());
+    }
+
     IEnumerator CaptureFrame()
     {
         // Waiting for end of frame lets the current frame finish before the helper cameras render

@@ -155,7 +155,7 @@ public class UIManager : MonoBehaviour
                 }
 
                 break;
-            case GameManager.PHASE.PROCESSING:
+            case GameManager.PHASE.PREVIEW:
 
                 rotirajuciTekst.transparent = 1.0f;
                 rotirajuciTekst.change = true;
@@ -182,10 +182,12 @@ public class UIManager : MonoBehaviour
 
     public void LoadJersey()
     {
+        StartCoroutine(LoadingJersey());
     }
 
     public void LoadShorts()
     {
+        StartCoroutine(LoadingShorts());
     }
 
     IEnumerator LoadingShorts()

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Unity adds an Input component to the same GameObject whenever this component is added.

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GenerateRandomPlayers : MonoBehaviour
+{
+    public SkinnedMeshRenderer skmPlayer;
+}

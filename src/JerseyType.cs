@@ -1,0 +1,5 @@
+public enum JerseyType
+{
+    HomeJersey = 1,
+    AwayJersey = 2
+}

@@ -1,0 +1,6 @@
+namespace WCF
+{
+    public enum LanguageType
+    {
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer, written for this project: state only, it draws nothing.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    public interface ICanvasRaycastFilter
+    {
+        bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
+    }
+
+    [DisallowMultipleComponent]
+    [RequireComponent(typeof(RectTransform))]
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public int sortingOrder { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+
+        public bool isRootCanvas
+        {
+            get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
+        }
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Transform t = transform.parent; t != null; t = t.parent)
+                {
+                    Canvas c = t.GetComponent<Canvas>();
+                    if (c != null)
+                    {
+                        root = c;
+                    }
+                }
+                return root;
+            }
+        }
+    }
+
+    public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private bool m_BlocksRaycasts = true;
+        [SerializeField] private bool m_IgnoreParentGroups;
+
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = value < 0f ? 0f : (value > 1f ? 1f : value); }
+        }
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public bool blocksRaycasts
+        {
+            get { return m_BlocksRaycasts; }
+            set { m_BlocksRaycasts = value; }
+        }
+
+        public bool ignoreParentGroups
+        {
+            get { return m_IgnoreParentGroups; }
+            set { m_IgnoreParentGroups = value; }
+        }
+
+        public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
+        {
+            return blocksRaycasts;
+        }
+    }
+
+    [DisallowMultipleComponent]
+    public sealed class CanvasRenderer : Component
+    {
+    }
+}
