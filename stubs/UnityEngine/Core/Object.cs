@@ -135,7 +135,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                    if (rt != null && typeof(Component).IsAssignableFrom(rt) && GetComponent(rt) == null) AddComponent(rt);
             var c = Engine.CreateComponent(this, type);
             if (activeInHierarchy) Engine.Wake(c);
             return c;
