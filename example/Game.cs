@@ -121,12 +121,20 @@ public static class Game
             Debug.Log("Give a method to send to " + parts[0]);
             return;
         }
-        if (parts[1] == "=")
+        try
         {
-            TypeInto(go, parts.Length > 2 ? parts[2] : string.Empty);
-            return;
+            if (parts[1] == "=")
+            {
+                TypeInto(go, parts.Length > 2 ? parts[2] : string.Empty);
+                return;
+            }
+            Send(go, parts[1], parts.Length > 2 ? parts[2] : null);
         }
-        Send(go, parts[1], parts.Length > 2 ? parts[2] : null);
+        catch (Exception e)
+        {
+            // As in Unity, a failing handler is logged and the game goes on.
+            Debug.LogException(e);
+        }
     }
 
     // "<first> <second> <rest of the line>"
@@ -136,14 +144,30 @@ public static class Game
             .Select((p, i) => i < 2 ? p : p.Trim()).ToArray();
     }
 
+    // "<name>#<n>" is the n-th object of that name (1-based), e.g. one of a list's clones.
     static GameObject FindObject(string name)
     {
+        int hash = name.LastIndexOf('#');
+        int n;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+        {
+            string path = name.Substring(0, hash);
+            string last = path.Substring(path.LastIndexOf('/') + 1);
+            return Resources.FindObjectsOfTypeAll<GameObject>()
+                .Where(g => g != null && g.scene.IsValid() && g.name == last && PathOf(g).EndsWith(path))
+                .Skip(n - 1).FirstOrDefault();
+        }
         var go = GameObject.Find(name);
         if (go != null)
         {
             return go;
         }
         return Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g != null && g.scene.IsValid() && g.name == name);
+    }
+
+    static string PathOf(GameObject go)
+    {
+        return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
     }
 
     // As a button's click would: the method of one of the object's scripts, private ones too (the
@@ -225,12 +249,24 @@ public static class Game
         return value != null;
     }
 
-    // Typing: the field is selected, takes the text (each character through its validation, with
+    // Typing: a slider or toggle takes the value; an input field is selected, takes the text (each character through its validation, with
     // onValueChanged) and ends the edit (onEndEdit), as after Enter.
     static void TypeInto(GameObject go, string text)
     {
         var field = go.GetComponent<InputField>();
         var tmpField = go.GetComponent<TMP_InputField>();
+        var slider = go.GetComponent<Slider>();
+        var toggle = go.GetComponent<Toggle>();
+        if (slider != null)
+        {
+            slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            return;
+        }
+        if (toggle != null)
+        {
+            toggle.isOn = bool.Parse(text);
+            return;
+        }
         if (field == null && tmpField == null)
         {
             Debug.Log(go.name + " has no input field");
