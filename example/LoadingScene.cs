@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The "loading" scene (ZenvirixCMS.InitializeLoading): a counter that scrolls its digits up to
-// countTo, then the loading screen's animation, whose clip events reach LoadingOver.
+// countTo, then the loading screen's animation, whose clip event reaches LoadingOver.LoadingEnd. The
+// clip has no StartCamera event: that starts the designer's camera, and no designer is in this scene.
 public static class LoadingScene
 {
     public static void Build()
@@ -30,7 +31,6 @@ public static class LoadingScene
         screen.GetComponent<LoadingOver>().ls = loader;
         loader.loadingScreen = screen.GetComponent<Animator>();
         loader.loadingScreenObject = screen;
-        loader.loadingScreen.AddBoolEvent("isOpen", true, "StartCamera");
         loader.loadingScreen.AddBoolEvent("isOpen", true, "LoadingEnd");
 
         canvas.gameObject.SetActive(true);

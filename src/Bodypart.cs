@@ -379,7 +379,7 @@ public class Bodypart : MonoBehaviour {
                     break;
             }
         } else if (colorPressed != id) {//a color is pressed but it's a new different one
-            oldColorPressed = colorPressed;
+            oldColorPressed = id;
 
             colorPressed = id;
             GameManager.instance.uiManager.ColorPressed(true, true);

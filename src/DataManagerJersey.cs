@@ -86,7 +86,7 @@ public class DataManagerJersey : MonoBehaviour
 
             if (GameManager.loaded)
             {
-                saveToFolder = Application.persistentDataPath + "/zxcv/" + GameManager.loadNumber + "/";
+                saveToFolder = string.Empty;
             }
             else
             {

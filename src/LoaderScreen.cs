@@ -99,7 +99,6 @@ public class LoaderScreen : MonoBehaviour
 
     public void StartCameraAnimation()
     {
-        if (GameManager.instance != null)
-            GameManager.instance.uiManager.animationManager.StartCamera();
+        GameManager.instance.uiManager.animationManager.StartCamera();
     }
 }

@@ -148,7 +148,7 @@ public class PresetsLoader : MonoBehaviour
                     ChoosePreset(i, string.Empty, false);
                 }
             }
-            else
+            else if (oldPresetIndex == -1)
             {
                 ChoosePreset(0, string.Empty, false);
             }

@@ -289,10 +289,9 @@ namespace JerseyServer
             {
                 return Fail("CustomizeJersey", "Unknown store jersey");
             }
-            bool ownsOne = store.Jerseys.Any(j => j.OwnerUid == user.UserUid && j.ParentUid == shop.Uid);
             string reason;
             var files = Decode(request.jerseyImageContent, out reason);
-            if (files == null || (reason = Charge(user, ownsOne ? store.Settings.CustomizeJerseyPrice : shop.Price)) != null)
+            if (files == null || (reason = Charge(user, StorePrice(user, shop))) != null)
             {
                 return Fail("CustomizeJersey", reason);
             }
@@ -306,8 +305,16 @@ namespace JerseyServer
             return Ok("CustomizeJersey", jersey.Uid);
         }
 
+        /// <summary>What the game shows for a store jersey (DataManagerJersey.GetRightPrice, on the buy button):
+        /// its price, or CustomizeJerseyPrice once the user owns a jersey made from it.</summary>
+        int StorePrice(UserRecord user, JerseyRecord shop)
+        {
+            bool ownsOne = store.Jerseys.Any(j => j.OwnerUid == user.UserUid && j.ParentUid == shop.Uid);
+            return ownsOne ? store.Settings.CustomizeJerseyPrice : shop.Price;
+        }
+
         /// <summary>The owned copy keeps the store jersey's uid (DataManagerJersey selects it by that uid)
-        /// and files.</summary>
+        /// and files; it costs what the game shows for it (StorePrice).</summary>
         object Buy(BuyJersey request)
         {
             var user = User(request.userUid);
@@ -324,7 +331,7 @@ namespace JerseyServer
             {
                 return Fail("BuyJersey", "Already bought");
             }
-            string reason = Charge(user, shop.Price);
+            string reason = Charge(user, StorePrice(user, shop));
             if (reason != null)
             {
                 return Fail("BuyJersey", reason);

@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static readonly List<WWW> s_pending = new List<WWW>();
         static readonly HttpClient s_http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = TimeSpan.FromSeconds(60) };
         readonly Task m_task;
+        readonly int m_frame = Engine.frame;
         readonly bool m_post;
         byte[] m_bytes = new byte[0];
         string m_error;
@@ -75,7 +76,8 @@ namespace UnityEngine
             return e is HttpRequestException ? "Cannot connect to destination host" : e.Message;
         }
 
-        // Frame() waits (up to 30 s) for every WWW still under way, so that frames are deterministic.
+        // Frame() waits (up to 30 s) for every WWW still under way, so that frames are deterministic; as in
+        // Unity, a download is done at the earliest in the frame after the one that started it.
         internal static void WaitAll()
         {
             WWW[] all; lock (s_pending) { all = s_pending.ToArray(); s_pending.Clear(); }
@@ -89,7 +91,7 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !isDone;
-        public bool isDone => m_task.IsCompleted;
+        public bool isDone => m_task.IsCompleted && Engine.frame > m_frame;
         public float progress => isDone ? 1f : 0f;
         public float uploadProgress => isDone || !m_post ? 1f : 0f;
         public string error => isDone ? m_error : null;

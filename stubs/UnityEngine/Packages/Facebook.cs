@@ -1,4 +1,5 @@
-// Stand-in for the Facebook SDK for Unity, written for this project: Init succeeds at once, and a login
+// Stand-in for the Facebook SDK for Unity, written for this project: Init succeeds at once (its callback
+// comes on the next frame, as the SDK's comes after Init returns), and a login
 // signs in as the user id in the environment variable FACEBOOK_USER_ID, or is cancelled when it is unset.
 using System;
 using System.Collections.Generic;
@@ -70,9 +71,10 @@ namespace Facebook.Unity
         {
             IsInitialized = true;
             Debug.Log("[Facebook] Init");
+            // The SDK answers once it is set up, not inside Init: on the next frame.
             if (onInitComplete != null)
             {
-                onInitComplete();
+                Engine.nextFrame.Add((Engine.frame, () => onInitComplete()));
             }
         }
 
