@@ -199,12 +199,22 @@ public static class Game
                 }
                 else
                 {
-                    object value;
-                    if (parameters.Length != 1 || !ConvertArgument(argument, parameters[0].ParameterType, out value))
+                    // One parameter takes the rest of the line; more take its words in turn.
+                    var words = parameters.Length == 1 ? new[] { argument } : argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (parameters.Length == 0 || words.Length != parameters.Length)
                     {
                         continue;
                     }
-                    args = new[] { value };
+                    args = new object[words.Length];
+                    bool converted = true;
+                    for (int i = 0; i < words.Length && converted; i++)
+                    {
+                        converted = ConvertArgument(words[i], parameters[i].ParameterType, out args[i]);
+                    }
+                    if (!converted)
+                    {
+                        continue;
+                    }
                 }
 
                 try
