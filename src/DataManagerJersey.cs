@@ -86,7 +86,7 @@ public class DataManagerJersey : MonoBehaviour
 
             if (GameManager.loaded)
             {
-                saveToFolder = string.Empty;
+                saveToFolder = Application.persistentDataPath + "/zxcv/" + GameManager.loadNumber + "/";
             }
             else
             {
