@@ -11,51 +11,24 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage { English = 10, Unknown = 43 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
-        internal static void Write(LogType type, string message, string stack = "")
+        static void Write(string message)
         {
             Console.WriteLine(message);
             EngineHost.RaiseLog(message);
-            Application.RaiseLog(message, stack, type);
         }
         static string S(object o) => o == null ? "Null" : o is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : o.ToString();
-        public static void Log(object message) => Write(LogType.Log, S(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogFormat(Object context, string format, params object[] args) => LogFormat(format, args);
-        public static void LogWarning(object message) => Write(LogType.Warning, S(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogError(object message) => Write(LogType.Error, S(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (exception.StackTrace != null ? "\n" + exception.StackTrace : ""), exception.StackTrace ?? "");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, S(message)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
+        public static void Log(object message) => Write(S(message));
+        public static void LogWarning(object message) => Write(S(message));
+        public static void LogError(object message) => Write(S(message));
+        public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message + (exception.StackTrace != null ? "\n" + exception.StackTrace : ""));
     }
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        internal static void RaiseLog(string m, string s, LogType t) { logMessageReceived?.Invoke(m, s, t); logMessageReceivedThreaded?.Invoke(m, s, t); }
-        public static event Action quitting;
-
         public static string persistentDataPath
         {
             get
@@ -66,31 +39,10 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string temporaryCachePath => persistentDataPath;
-        public static string dataPath => Path.GetDirectoryName(Resources.Root ?? "") ?? "";
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static string unityVersion => "2019.4.0f1";
-        public static string productName => "Jersey Designer";
-        public static string companyName => "DefaultCompany";
-        public static string identifier => "com.DefaultCompany.JerseyDesigner";
-        public static string absoluteURL => "";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void OpenURL(string url) => Debug.Log("[OpenURL] " + url);
-        public static void Quit() { quitting?.Invoke(); EngineHost.quitRequested = true; }
+        public static void Quit() { EngineHost.quitRequested = true; }
         public static void Quit(int exitCode) => Quit();
-        public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
-        public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-        public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
-        public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
     }
 
     // Kept in one JSON file (EngineHost.prefsFile), written on every change.
@@ -119,12 +71,9 @@ namespace UnityEngine
         internal static void Reset() { s_values = null; }
         static void Put(string key, object value) { Values[key] = value; Save(); }
         public static void SetInt(string key, int value) => Put(key, value);
-        public static void SetFloat(string key, float value) => Put(key, value);
         public static void SetString(string key, string value) => Put(key, value ?? "");
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
@@ -157,7 +106,6 @@ namespace UnityEngine
             }
         }
         public byte[] bytes => (byte[])m_bytes.Clone();
-        public long dataSize => m_bytes.Length;
         public override string ToString() => text;
     }
 
@@ -254,29 +202,7 @@ namespace UnityEngine
             if (type.Name == "TMP_FontAsset" && typeof(ScriptableObject).IsAssignableFrom(type)) { var fa = ScriptableObject.CreateInstance(type); fa.name = leaf; return fa; }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            path = Norm(path);
-            var result = new List<Object>();
-            foreach (var p in s_prefabs.Where(p => p.Value != null && (path.Length == 0 || p.Key.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase) || p.Key.Equals(path, StringComparison.OrdinalIgnoreCase))))
-            {
-                var o = Load(p.Key, systemTypeInstance); if (o != null) result.Add(o);
-            }
-            var root = Root;
-            var dir = string.IsNullOrEmpty(root) ? null : FindDir(root, path);
-            if (dir != null)
-                foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
-                {
-                    var rel = Path.GetRelativePath(root, f).Replace('\\', '/');
-                    rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-                    var o = Load(rel, systemTypeInstance); if (o != null && !result.Contains(o)) result.Add(o);
-                }
-            return result.ToArray();
-        }
         public static AsyncOperation UnloadUnusedAssets() { var a = new AsyncOperation(); a.Complete(); return a; }
-        public static void UnloadAsset(Object assetToUnload) { }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
@@ -288,11 +214,7 @@ namespace UnityEngine
             }
             return r.ToArray();
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
     }
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     // Unity's JsonUtility rules on Newtonsoft.Json: public and [SerializeField] fields only, no properties.
     public static class JsonUtility
@@ -394,14 +316,8 @@ namespace UnityEngine
         }
         public void Call(string methodName, params object[] args) => Record(methodName, args);
         public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(); }
-        public void CallStatic(string methodName, params object[] args) => Record(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(); }
-        public T Get<T>(string fieldName) => Answer<T>();
         public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
-        public void SetStatic<T>(string fieldName, T val) { }
-        public IntPtr GetRawObject() => IntPtr.Zero;
-        public IntPtr GetRawClass() => IntPtr.Zero;
         static T Answer<T>(string name = null)
         {
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name ?? "java.lang.Object");
@@ -410,5 +326,4 @@ namespace UnityEngine
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
-    public class AndroidJavaProxy { public readonly string javaInterface; public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; } }
 }

@@ -2,37 +2,15 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
-    public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-    public enum IMECompositionMode { Auto = 0, On = 1, Off = 2 }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
-        public TouchType type { get; set; }
-        public float radius { get; set; }
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
     public static class Input
@@ -68,72 +46,28 @@ namespace UnityEngine
         public static void TurnOffUserInteraction() { s_off = true; }
         public static void TurnOnUserInteraction() { s_off = false; }
 
-        public static bool GetKey(KeyCode key) => !s_off && s_held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => !s_off && s_down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !s_off && s_up.Contains(key);
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
-        static KeyCode KeyFromName(string name)
-        {
-            var n = (name ?? "").Replace(" ", "");
-            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
-            return Enum.TryParse<KeyCode>(n, true, out var k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-        public static bool GetMouseButton(int button) => GetKey(MouseKey(button));
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
         public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
-        public static bool GetButton(string name) => GetAxisRaw(name) != 0;
-        public static bool GetButtonDown(string name) => false;
-        public static bool GetButtonUp(string name) => false;
         public static float GetAxis(string name) => s_off ? 0f : s_axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static bool anyKey => !s_off && s_held.Count > 0;
-        public static bool anyKeyDown => !s_off && s_down.Count > 0;
-        public static string inputString => "";
         public static Vector3 mousePosition => EngineHost.mousePosition;
-        public static Vector2 mouseScrollDelta => new Vector2(0, GetAxis("Mouse ScrollWheel"));
-        public static bool mousePresent => true;
         public static int touchCount => s_off ? 0 : s_touches.Length;
-        public static Touch[] touches => s_off ? new Touch[0] : (Touch[])s_touches.Clone();
         public static Touch GetTouch(int index) => s_off ? throw new ArgumentException("Index out of bounds.") : s_touches[index];
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static Vector3 acceleration => Vector3.zero;
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.Portrait;
-        public static string compositionString => "";
-        public static IMECompositionMode imeCompositionMode { get; set; }
-        public static Vector2 compositionCursorPos { get; set; }
-        public static void ResetInputAxes() { s_axes.Clear(); s_held.Clear(); }
     }
 
     public static class Time
     {
         internal const float Step = 1f / 30f;
         static readonly Stopwatch s_clock = Stopwatch.StartNew();
-        static double s_time, s_unscaled, s_levelStart;
+        static double s_time;
         static float s_scale = 1f;
         public static float deltaTime => Step * s_scale;
-        public static float unscaledDeltaTime => Step;
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get => s_scale; set => s_scale = Math.Max(0f, value); }
-        public static float time => (float)s_time;
         public static double timeAsDouble => s_time;
-        public static float fixedTime => (float)s_time;
-        public static float unscaledTime => (float)s_unscaled;
-        public static double unscaledTimeAsDouble => s_unscaled;
-        public static float timeSinceLevelLoad => (float)(s_time - s_levelStart);
-        public static int frameCount => Engine.frame;
-        public static int captureFramerate { get; set; }
         public static float realtimeSinceStartup => (float)s_clock.Elapsed.TotalSeconds;
-        public static double realtimeSinceStartupAsDouble => s_clock.Elapsed.TotalSeconds;
-        internal static void Advance() { s_time += deltaTime; s_unscaled += Step; }
-        internal static void LevelLoaded() { s_levelStart = s_time; }
-        internal static void Reset() { s_time = 0; s_unscaled = 0; s_levelStart = 0; s_scale = 1f; fixedDeltaTime = 0.02f; s_clock.Restart(); }
+        internal static void Advance() { s_time += deltaTime; }
+        internal static void Reset() { s_time = 0; s_scale = 1f; fixedDeltaTime = 0.02f; s_clock.Restart(); }
     }
 
     public static class Screen
@@ -141,23 +75,7 @@ namespace UnityEngine
         internal static int s_width = 1080, s_height = 1920;
         public static int width => s_width;
         public static int height => s_height;
-        public static float dpi => 160f;
-        public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static Rect safeArea => new Rect(0, 0, s_width, s_height);
-        public static Resolution currentResolution => new Resolution { width = s_width, height = s_height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
-        public static void SetResolution(int width, int height, bool fullscreen) { s_width = width; s_height = height; fullScreen = fullscreen; }
-        public static void SetResolution(int width, int height, FullScreenMode mode) { s_width = width; s_height = height; fullScreenMode = mode; }
     }
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum KeyCode
     {

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -18,13 +17,6 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly double m_until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; m_until = Time.realtimeSinceStartupAsDouble + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartupAsDouble < m_until;
     }
     public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> m_p; public WaitUntil(Func<bool> predicate) { m_p = predicate; } public override bool keepWaiting => !m_p(); }
     public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> m_p; public WaitWhile(Func<bool> predicate) { m_p = predicate; } public override bool keepWaiting => m_p(); }
@@ -46,10 +38,7 @@ namespace UnityEngine
         internal bool m_done;
         public bool isDone => m_done;
         public float progress => m_done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { m_done = true; completed?.Invoke(this); }
+        internal void Complete() { m_done = true; }
     }
 
     internal sealed class InvokeEntry { public MonoBehaviour target; public string method; public double time; public float repeat; }
@@ -70,8 +59,7 @@ namespace UnityEngine
         internal static bool IsAsset(GameObject go) => go.transform.root.m_go.m_isAsset;
         internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.m_destroyed && !IsAsset(g)).ToList();
         internal static IEnumerable<GameObject> Roots() => objects.Where(g => !g.m_destroyed && g.transform.m_parent == null && !g.m_isAsset).ToList();
-        internal static int RootIndex(Transform t) => Roots().Select(g => g.transform).ToList().IndexOf(t);
-        internal static bool IsScreenCanvas(GameObject go) => go.GetComponent<Canvas>() is Canvas c && c.renderMode != RenderMode.WorldSpace;
+        internal static bool IsScreenCanvas(GameObject go) => go.GetComponent<Canvas>() is Canvas c && c != null;
         internal static bool IsEngineType(Type t) => t.Assembly == typeof(Engine).Assembly;
 
         internal static IEnumerable<GameObject> Subtree(GameObject go)
@@ -84,12 +72,6 @@ namespace UnityEngine
             foreach (var g in Subtree(go).ToList())
                 if (includeInactive || g.activeInHierarchy)
                     foreach (var c in g.m_components.ToArray()) if (type.IsInstanceOfType(c)) yield return c;
-        }
-        internal static IEnumerable<Component> InParents(GameObject go, Type type, bool includeInactive)
-        {
-            for (var t = go.transform; t != null; t = t.m_parent)
-                if (includeInactive || t.m_go.activeInHierarchy)
-                    foreach (var c in t.m_go.m_components.ToArray()) if (type.IsInstanceOfType(c)) yield return c;
         }
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
@@ -315,7 +297,6 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { target = mb, method = method, time = Time.timeAsDouble + Math.Max(0, time), repeat = repeat });
         }
         internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.target == (object)mb && (method == null || i.method == method));
         static void RunInvokes()
         {
             foreach (var i in invokes.OrderBy(x => x.time).ToArray())
@@ -532,7 +513,7 @@ namespace UnityEngine
             var g = st is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
             g.m_activeSelf = false;
             actives.Add((g, src.m_activeSelf));
-            g.layer = src.layer; g.tag = src.tag; g.isStatic = src.isStatic; g.hideFlags = src.hideFlags;
+            g.layer = src.layer; g.tag = src.tag;
             var t = g.transform;
             map[src] = g; map[st] = t;
             t.m_localPosition = st.m_localPosition; t.m_localRotation = st.m_localRotation; t.m_localScale = st.m_localScale;

@@ -118,10 +118,5 @@ namespace Facebook.Unity
                 callback(result);
             }
         }
-
-        public static void LogOut()
-        {
-            AccessToken.CurrentAccessToken = null;
-        }
     }
 }

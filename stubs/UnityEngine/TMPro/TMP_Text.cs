@@ -46,9 +46,6 @@ namespace TMPro
     {
         [SerializeField] protected string m_text = string.Empty;
         [SerializeField] protected TMP_FontAsset m_fontAsset;
-        [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected bool m_isRichText = true;
-        [SerializeField] protected bool m_enableWordWrapping = true;
 
         // The shared material and the instance made from it. A clone (whose fields Instantiate copies)
         // finds the original's state and takes its own copy of it, as Unity's clone would.
@@ -90,11 +87,6 @@ namespace TMPro
         }
 
         public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
-        public void SetText(string sourceText, bool syncTextInputBox)
         {
             text = sourceText;
         }
@@ -153,45 +145,9 @@ namespace TMPro
             get { return fontSharedMaterial; }
             set { fontSharedMaterial = value; }
         }
-
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
-        }
-
-        public bool richText
-        {
-            get { return m_isRichText; }
-            set { m_isRichText = value; }
-        }
-
-        public bool enableWordWrapping
-        {
-            get { return m_enableWordWrapping; }
-            set { m_enableWordWrapping = value; }
-        }
-
-        public float outlineWidth
-        {
-            get { return fontMaterial.GetFloat("_OutlineWidth"); }
-            set { fontMaterial.SetFloat("_OutlineWidth", value); }
-        }
-
-        public Color32 outlineColor
-        {
-            get { return fontMaterial.GetColor("_OutlineColor"); }
-            set { fontMaterial.SetColor("_OutlineColor", value); }
-        }
-
-        public virtual void ForceMeshUpdate() { }
     }
 
     public class TextMeshProUGUI : TMP_Text
-    {
-    }
-
-    public class TextMeshPro : TMP_Text
     {
     }
 }

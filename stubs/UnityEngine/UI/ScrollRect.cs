@@ -7,33 +7,16 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
-        [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
-        [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] private bool m_Inertia = true;
-        [SerializeField] private float m_ScrollSensitivity = 1.0f;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [SerializeField] private float m_HorizontalPosition;
         [SerializeField] private float m_VerticalPosition = 1f;
 
-        private Vector2 m_Velocity;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
         public float horizontalNormalizedPosition
         {
@@ -73,11 +56,6 @@ namespace UnityEngine.UI
                 m_VerticalPosition = clamped;
             }
             m_OnValueChanged.Invoke(normalizedPosition);
-        }
-
-        public void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
         }
     }
 }

@@ -58,49 +58,17 @@ namespace UnityEngine.UI
         {
             return base.GetHashCode();
         }
-
-        public static bool operator ==(ColorBlock point1, ColorBlock point2)
-        {
-            return point1.Equals(point2);
-        }
-
-        public static bool operator !=(ColorBlock point1, ColorBlock point2)
-        {
-            return !point1.Equals(point2);
-        }
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
-        [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
-
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; }
-        }
 
         public ColorBlock colors
         {
             get { return m_Colors; }
             set { m_Colors = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
         }
 
         public bool interactable
@@ -146,15 +114,6 @@ namespace UnityEngine.UI
             return true;
         }
 
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-            {
-                return;
-            }
-            EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left)
@@ -180,12 +139,6 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
 
         private void Press()
         {
@@ -213,13 +166,9 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         [SerializeField] private bool m_IsOn;
@@ -228,11 +177,6 @@ namespace UnityEngine.UI
         {
             get { return m_IsOn; }
             set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
         }
 
         private void Set(bool value, bool sendCallback)
@@ -282,7 +226,6 @@ namespace UnityEngine.UI
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -304,34 +247,10 @@ namespace UnityEngine.UI
             set { m_MaxValue = value; Set(m_Value, true); }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         public virtual float value
         {
-            get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get
-            {
-                if (Math.Abs(maxValue - minValue) < 1e-6f)
-                {
-                    return 0f;
-                }
-                float t = (value - minValue) / (maxValue - minValue);
-                return t < 0f ? 0f : (t > 1f ? 1f : t);
-            }
-            set
-            {
-                float t = value < 0f ? 0f : (value > 1f ? 1f : value);
-                this.value = minValue + (maxValue - minValue) * t;
-            }
         }
 
         public SliderEvent onValueChanged
@@ -348,10 +267,6 @@ namespace UnityEngine.UI
         private float ClampValue(float input)
         {
             float newValue = Math.Clamp(input, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
-            if (m_WholeNumbers)
-            {
-                newValue = (float)Math.Round(newValue);
-            }
             return newValue;
         }
 
