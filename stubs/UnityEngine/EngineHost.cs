@@ -52,7 +52,6 @@ namespace UnityEngine
         }
 
         public static void PressKey(KeyCode k) => Input.Queue(k, true, true);
-        public static void SetKey(KeyCode k, bool down) => Input.Queue(k, down, false);
         public static void SetMouseButton(int button, bool down) => Input.Queue(Input.MouseKey(button), down, false);
         public static void SetAxis(string name, float value) => Input.s_axes[name] = value;
         public static void SetTouches(params Touch[] touches) => Input.s_touches = (Touch[])(touches ?? new Touch[0]).Clone();
