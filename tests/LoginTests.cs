@@ -317,11 +317,18 @@ public class LoginTests
     }
 
     [Fact]
-    public void AGuestReachesTheDesignerWithoutTokens()
+    public void TheLoginSceneStartsAndAGuestReachesTheDesignerWithoutTokens()
     {
         var requests = new StringWriter();
         using (var s = Start(requests))
         {
+            Assert.Equal("login", SceneManager.GetActiveScene().name);
+            foreach (var name in new[] { "LanguageManager", "DataFetcher", "DataManager" })
+            {
+                Assert.NotNull(GameObject.Find(name));
+            }
+            Assert.NotNull(EncryptedPlayerPrefs.instance);
+
             s.Cmd("Login ContinueAsGuest");
             InDesigner(s);
             Assert.True(DataFetcher.GuestMode);
