@@ -107,7 +107,11 @@ public static partial class DesignerScene
         bp.color_2 = Ui<Image>("Color2", bp.settingsColors.transform);
         bp.color_3 = Ui<Image>("Color3", bp.settingsColors.transform);
         bp.settingsEdits = Ui<Animator>("Edits", t);
-        Ui<Toggle>("Outline", bp.settingsEdits.transform).gameObject.AddComponent<OutlineChooser>().bodypart = bp;
+        var outline = Ui<Toggle>("Outline", bp.settingsEdits.transform);
+        outline.isOn = true;
+        var chooser = outline.gameObject.AddComponent<OutlineChooser>();
+        chooser.bodypart = bp;
+        outline.onValueChanged.AddListener(chooser.ToggleOutline);
         bp.settingsLayers = Ui<Animator>("Layers", t);
         bp.settingsLayers.gameObject.SetActive(false);
         for (int i = 0; i < 6; i++)

@@ -97,6 +97,7 @@ public static partial class DesignerScene
         Ui<TouchCameraRotator>("TouchArea", canvas).cameraScript = gm.css;
         var loadScreen = Menu("LoadScreen", canvas).gameObject.AddComponent<LoadScreen>();
         loadScreen.loadImage = Ui<Image>("LoadImage", loadScreen.transform);
+        loadScreen.loadImage.fillAmount = 0;
         var main = Menu("MainMenu", canvas).transform;
         var jerseyMenu = Menu("JerseyMenu", canvas, ui.LoadJersey).transform;
         var shortsMenu = Menu("ShortsMenu", canvas, ui.LoadShorts, () => ui.shortsPool.SetActive(true)).transform;

@@ -40,8 +40,8 @@ public static partial class DesignerScene
     }
 
     // The thumbnail makers render a model copy under their front holder with their child camera; the player
-    // builder and the transparent-background recorder stand beside them. The recorder is switched off: switching
-    // it on captures one frame into GameDetails.Thumb, which no save of this scene asks for.
+    // builder and the transparent-background recorder stand beside them; the recorder captures one frame into
+    // GameDetails.Thumb when the scene opens.
     static void Thumbs(Transform render, BBCreator player)
     {
         var thumb = Go<ThumbCreator>("ThumbCreator", render);
@@ -59,7 +59,6 @@ public static partial class DesignerScene
         var recorder = Go<Camera>("ScreenshotRecorder", render);
         recorder.enabled = false;
         recorder.gameObject.AddComponent<TransparentBackgroundScreenshotRecorder>();
-        recorder.gameObject.SetActive(false);
     }
 
     static void Thumb(Transform maker, RenderTexture target, out GameObject cameraObject, out GameObject front, out GameObject back,

@@ -110,6 +110,19 @@ public static class Game
             return;
         }
 
+        if (parts[0] == "drag" || parts[0] == "scroll" || parts[0] == "pinch")
+        {
+            try
+            {
+                Pointer(parts[0], string.Join(" ", parts.Skip(1)).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            return;
+        }
+
         var go = FindObject(parts[0]);
         if (go == null)
         {
@@ -235,6 +248,47 @@ public static class Game
         Debug.Log(named
             ? go.name + "." + methodName + " does not take " + (argument == null ? "no argument" : "the argument " + argument)
             : go.name + " has no method " + methodName);
+    }
+
+    // "drag <GameObject> <dx> <dy>" and "scroll <GameObject> <amount>" reach the object's handlers as the EventSystem
+    // sends them (the wheel's amount is the "Mouse ScrollWheel" axis meanwhile); "pinch <pixels>" holds two touches for
+    // one frame, that many pixels further apart than in the frame before (closer when negative).
+    static void Pointer(string kind, string[] words)
+    {
+        var numbers = words.Skip(kind == "pinch" ? 0 : 1)
+            .Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
+        if (numbers.Length != (kind == "drag" ? 2 : 1) || numbers.Any(float.IsNaN))
+        {
+            Debug.Log(kind + ": e.g. drag TouchArea 40 0, scroll TouchArea 0.2, pinch 100");
+            return;
+        }
+        if (kind == "pinch")
+        {
+            float pixels = numbers[0];
+            float half = 100 + Math.Max(pixels, 0) / 2;
+            var center = new Vector2(Screen.width / 2, Screen.height / 2);
+            EngineHost.SetTouches(new Touch { fingerId = 0, position = center - new Vector2(half, 0), deltaPosition = new Vector2(-pixels / 2, 0) },
+                new Touch { fingerId = 1, position = center + new Vector2(half, 0), deltaPosition = new Vector2(pixels / 2, 0) });
+            EngineHost.Frame();
+            EngineHost.SetTouches();
+            return;
+        }
+        var go = FindObject(words[0]);
+        if (go == null)
+        {
+            Debug.Log("No object named " + words[0]);
+            return;
+        }
+        var data = new PointerEventData(EventSystem.current);
+        if (kind == "drag")
+        {
+            data.delta = new Vector2(numbers[0], numbers[1]);
+            ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
+            return;
+        }
+        EngineHost.SetAxis("Mouse ScrollWheel", numbers[0]);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.scrollHandler);
+        EngineHost.SetAxis("Mouse ScrollWheel", 0);
     }
 
     static bool ConvertArgument(string text, Type type, out object value)

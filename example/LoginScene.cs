@@ -23,6 +23,8 @@ public static class LoginScene
         var login = Game.Make("Login", canvas, typeof(LoginSceneScript)).GetComponent<LoginSceneScript>();
         login.emailField = Game.Make("Email", canvas, typeof(InputField)).GetComponent<InputField>();
         login.passwordField = Game.Make("Password", canvas, typeof(InputField)).GetComponent<InputField>();
+        login.emailField.onValueChanged.AddListener(_ => login.TurnOffError());
+        login.passwordField.onValueChanged.AddListener(_ => login.TurnOffError());
         login.emailError = Hidden("EmailError", canvas);
         login.passwordError = Hidden("PasswordError", canvas);
         login.checkBoxMark = Game.Make("CheckMark", Game.Make("CheckBox", canvas).transform, typeof(Image)).GetComponent<Image>();

@@ -161,6 +161,12 @@ public class DataFetcher : MonoBehaviour
             EncryptedPlayerPrefs.instance.SetString("UID", result.LogonData.UserUid);
             PlayerPrefs.SetString("date", result.RememberMe.expiresOn.Ticks.ToString());
         }
+        else
+        {
+            PlayerPrefs.DeleteKey("Key");
+            PlayerPrefs.DeleteKey("UID");
+            PlayerPrefs.DeleteKey("date");
+        }
         PlayerPrefs.Save();
     }
 

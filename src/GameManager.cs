@@ -288,6 +288,8 @@ public class GameManager : MonoBehaviour
     void GoToNextPhase()
     {
         back = false;
+        if (gamePhase.Equals(PHASE.PREVIEW))
+            currentBodypart = -1;
         int num = (gamePhase.Equals(PHASE.PREVIEW) ? 0 : (int)gamePhase);
         num++;
         gamePhase = (PHASE)num;

@@ -33,6 +33,7 @@ public class TeamNameController : MonoBehaviour {
         teamName.font = asset;
 
         teamName.fontMaterial.SetFloat("_OutlineWidth", GameDetails.instance.TeamNameOutline ? 0.25f : 0f) ;
+        outline.isOn = GameDetails.instance.TeamNameOutline;
 
         ColorUtility.TryParseHtmlString("#" + GameDetails.instance.TeamNameColor[1], out col);
         teamName.fontMaterial.SetColor("_OutlineColor", col);

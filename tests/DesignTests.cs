@@ -126,6 +126,12 @@ public class DesignTests
             s.Wait(1.2f);
             Assert.Equal(GameManager.PHASE.MAIN, GameManager.gamePhase);
             Assert.True(Open(Menus.menus[1]));
+
+            // The next design walks its parts from the first again.
+            s.Cmd("GameManager NewPreset");
+            s.Wait(1.2f);
+            Next(s);
+            Assert.Equal(new[] { Jersey(0) }, AllParts.Where(Selected));
             s.NoErrors();
         }
     }
@@ -323,11 +329,12 @@ public class DesignTests
                 Assert.Equal("3SDF", Tmp(text).font.name);
                 Assert.Equal(width, Tmp(text).fontMaterial.GetFloat("_OutlineWidth"));
 
-                var outline = part.settingsEdits.GetComponentInChildren<OutlineChooser>();
-                outline.ToggleOutline(false);
+                var outline = part.settingsEdits.GetComponentInChildren<Toggle>();
+                Assert.True(outline.isOn);
+                outline.isOn = false;
                 Assert.Equal(0f, Tmp(text).fontMaterial.GetFloat("_OutlineWidth"));
                 Assert.False(part.color_2.gameObject.activeSelf);
-                outline.ToggleOutline(true);
+                outline.isOn = true;
                 Assert.Equal(width, Tmp(text).fontMaterial.GetFloat("_OutlineWidth"));
                 Assert.True(part.color_2.gameObject.activeSelf);
                 Next(s);

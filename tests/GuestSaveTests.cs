@@ -66,11 +66,12 @@ public class GuestSaveTests
         Assert.Equal(GameManager.PHASE.MAIN, GameManager.gamePhase);
     }
 
-    // Neck type 2, number font 3 in green, the team name without its outline.
+    // Neck type 2, number font 3 in green without its outline, the team name without its outline.
     static void Change(Session s)
     {
         ChooseType("NECK", 1);
         ChooseType("NUMBER", 2);
+        Part("NUMBER").settingsEdits.GetComponentInChildren<Toggle>().isOn = false;
         Part("NUMBER").ColorPressed(1);
         s.Cmd("HueSlider = 0.33", "SaturationSlider = 1", "ValueSlider = 1", "TeamNameOutline = false");
     }
@@ -93,6 +94,7 @@ public class GuestSaveTests
             Assert.Equal(1, gd.neckType);
             Assert.Equal(2, gd.numberFont_J);
             Assert.Equal(Green, gd.numberColor_J[0]);
+            Assert.False(gd.numberOutline_J);
             Assert.Equal(0, gd.nameFont);
             Assert.Equal(2, gd.nameColor.Length);
             Assert.Equal(new[] { "FFFFFFFF", "000000FF" }, gd.teamNameColor);
@@ -184,6 +186,7 @@ public class GuestSaveTests
             Assert.Equal(2, Directory.GetDirectories(Application.persistentDataPath + "/zxcv").Length);
             Assert.Equal(0, Saved(2).neckType);
             Assert.Equal(2, Saved(2).numberFont_J);
+            Assert.False(Saved(2).teamNameOutline);
             Assert.Equal(first, File.ReadAllText(Slot(1) + "qwer"));
             Assert.Equal(2, PlayerPrefs.GetInt("LastSave"));
             // The reloaded list shows the slot's new thumbnail and keeps it selected; the other slot still loads.
@@ -308,16 +311,11 @@ public class GuestSaveTests
     }
 
     [Fact]
-    public void TheRecorderWritesTheThumbOnlyOnceSwitchedOn()
+    public void TheRecorderWritesTheThumbWhenTheDesignerOpens()
     {
         using (var s = new Session())
         {
-            Guest(s);
-            s.Wait(1);
-            Assert.Null(GameDetails.instance.Thumb);
-            Assert.False(s.Logged("SAVED THUMB!!!"));
-
-            Session.Find("ScreenshotRecorder").SetActive(true);
+            s.Cmd("Login ContinueAsGuest");
             s.Until(() => s.Logged("SAVED THUMB!!!"), "the recorder's capture");
             var thumb = Png(GameDetails.instance.Thumb);
             Assert.Equal(new[] { Screen.width, Screen.height }, new[] { thumb.width, thumb.height });

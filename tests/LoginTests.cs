@@ -339,6 +339,53 @@ public class LoginTests
         }
     }
 
+    // Editing a field (TurnOffError) hides the field errors and drops the remembered token.
+    [Fact]
+    public void TypingAnotherUsersLoginOverARememberedOneSignsInAsThatUser()
+    {
+        var requests = new StringWriter();
+        using (var s = Start(requests))
+        {
+            DesignerRanOnce(s);
+            LogIn(s, "alice@example.com", "alice123");
+            Restart(s);
+            Assert.Equal("*****", Session.Get<InputField>("Password").text);
+
+            s.Cmd("Email = bob", "Login LoginRegular");
+            Assert.True(Shown("EmailError"));
+            s.Cmd("Email = bob@example.com");
+            Assert.False(Shown("EmailError"));
+            s.Cmd("Password = bob123", "Login LoginRegular");
+            InDesigner(s);
+            Assert.Equal("bob@example.com", DataFetcher.rez.AuthenticateResult.LogonData.Email);
+            Assert.Equal(0, Requests(requests, "AuthenticateWithToken"));
+            Assert.Equal("7d0c5e6a-0002-4a51-9a40-5eed00000002", EncryptedPlayerPrefs.instance.GetString("UID"));
+            s.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void ALoginWithTheCheckBoxOffForgetsTheRememberedOne()
+    {
+        var requests = new StringWriter();
+        using (var s = Start(requests))
+        {
+            DesignerRanOnce(s);
+            LogIn(s, "alice@example.com", "alice123");
+            Restart(s);
+            s.Cmd("Login OnClickCheckBox");
+            LogIn(s, "bob@example.com", "bob123");
+            foreach (var key in new[] { "Key", "UID", "date" })
+            {
+                Assert.False(PlayerPrefs.HasKey(key), key);
+            }
+
+            Restart(s);
+            Assert.Equal("", Session.Get<InputField>("Password").text);
+            s.NoErrors();
+        }
+    }
+
     [Fact]
     public void LogoutReturnsToTheLoginSceneAndTheNextStartRemembersNothing()
     {

@@ -174,7 +174,7 @@ public class WebDesignTests
         using (var s = new Session(true))
         {
             LogIn(s, "bob");
-            Assert.Empty(Data.savedJerseys);
+            Assert.Equal(2, Data.savedJerseys.Count);
             s.Cmd("PresetsHolderPremium/Preset(Clone)#1 SelectedPremium");
             Assert.Equal("150 <sprite=0>", Price);
             s.Cmd("PresetsLoader BuyPremiumJersey", "DataManagerJersey BuyJersey 0");
@@ -183,12 +183,11 @@ public class WebDesignTests
             Assert.Equal(150, TokenManager.instance.Tokens);
             Assert.Equal("150 <sprite=0> +", TokenText);
             Assert.Equal(150, User(s, "bob@example.com").TokenBalance);
-            var copy = Owned(s, "7d0c5e6a-0002-4a51-9a40-5eed00000002").Single();
-            Assert.Equal(Store0, copy.Uid);
+            var copy = Owned(s, "7d0c5e6a-0002-4a51-9a40-5eed00000002").Single(j => j.Uid == Store0);
             Assert.True(copy.PurchasedFromStore);
-            Assert.Single(Data.savedJerseys);
-            Assert.Equal(1, GameManager.loadNumber);
-            Assert.Equal(new Color32(0xC0, 0x39, 0x2B, 0xFF), FirstPixel(Data.savedJerseys[0].savedJersey));
+            Assert.Equal(3, Data.savedJerseys.Count);
+            Assert.Equal(3, GameManager.loadNumber);
+            Assert.Equal(new Color32(0xC0, 0x39, 0x2B, 0xFF), FirstPixel(Data.savedJerseys[2].savedJersey));
             s.NoErrors();
         }
     }
@@ -239,6 +238,25 @@ public class WebDesignTests
             s.Restart();
             LogIn(s, "alice");
             Assert.Equal(new[] { "A", "H" }, Marks());
+        }
+    }
+
+    // Every seeded team owns a home and an away design: a new design marked home takes the old home design's mark.
+    [Fact]
+    public void MarkingANewDesignHomeClearsTheOldHomeDesign()
+    {
+        using (var s = new Session(true))
+        {
+            LogIn(s, "bob");
+            s.Cmd("UIManager SaveDesign", "PresetsLoader ConfirmBuy");
+            Done(s);
+            s.Cmd("PresetsLoader ChangeHomeAway true");
+            s.Until(() => s.Logged("JerseyIndex:2"), "the SetJersey answer");
+
+            Assert.Equal(new[] { "", "A", "H" }, Marks());
+            Assert.False(Session.Get<Button>("HomeButton").interactable);
+            Assert.True(Session.Get<Button>("AwayButton").interactable);
+            s.NoErrors();
         }
     }
 
@@ -334,8 +352,8 @@ public class WebDesignTests
             Assert.Equal(20, TokenManager.instance.Tokens);
             Assert.Equal("20 <sprite=0> +", TokenText);
             Assert.Equal(20, User(s, "carol@example.com").TokenBalance);
-            Assert.Empty(Owned(s, "7d0c5e6a-0003-4a51-9a40-5eed00000003"));
-            Assert.Empty(Data.savedJerseys);
+            Assert.Equal(2, Owned(s, "7d0c5e6a-0003-4a51-9a40-5eed00000003").Count);
+            Assert.Equal(2, Data.savedJerseys.Count);
             s.NoErrors();
         }
     }
@@ -357,8 +375,8 @@ public class WebDesignTests
             Assert.Equal(20, TokenManager.instance.Tokens);
             Assert.Equal("20 <sprite=0> +", TokenText);
             Assert.Equal(20, User(s, "carol@example.com").TokenBalance);
-            Assert.Empty(Owned(s, "7d0c5e6a-0003-4a51-9a40-5eed00000003"));
-            Assert.Empty(Data.savedJerseys);
+            Assert.Equal(2, Owned(s, "7d0c5e6a-0003-4a51-9a40-5eed00000003").Count);
+            Assert.Equal(2, Data.savedJerseys.Count);
             s.NoErrors();
         }
     }

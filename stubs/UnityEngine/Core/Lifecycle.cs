@@ -429,7 +429,12 @@ namespace UnityEngine
                 case Object o: return map.TryGetValue(o, out var r) ? r : o;
                 case string _: return v;
                 case Delegate _: return v;
-                case Events.UnityEventBase e: return Activator.CreateInstance(e.GetType());
+                case Events.UnityEventBase e:
+                    // Listeners on objects of the cloned tree stand for the editor's persistent calls: they follow the clones.
+                    var copy = (Events.UnityEventBase)Activator.CreateInstance(e.GetType());
+                    foreach (var call in e.Calls)
+                        if (call.Target is Object target && map.TryGetValue(target, out var clone)) copy.Add(Delegate.CreateDelegate(call.GetType(), clone, call.Method));
+                    return copy;
             }
             var t = v.GetType();
             if (t.IsValueType || depth > 10) return v;

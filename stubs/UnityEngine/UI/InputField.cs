@@ -31,6 +31,12 @@ namespace UnityEngine.UI
             set { m_OnEndEdit = value; }
         }
 
+        public OnChangeEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
         // Setting the text runs each character through onValidateInput, as typing does ('\0' rejects it).
         public string text
         {
