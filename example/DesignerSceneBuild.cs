@@ -309,15 +309,20 @@ public static partial class DesignerScene
         native.cover_or_icon = true;
         native.coverImage = Ui<Image>("Cover", native.transform);
         native.coverImage.gameObject.AddComponent<Button>();
+        native.title = Ui<Text>("Title", native.transform);
+        native.callToActionButton = Ui<Button>("CallToAction", native.transform);
+        native.callToAction = Ui<Text>("Text", native.callToActionButton.transform);
         return native;
     }
 
-    // A menu: its Animator's isOpen is what AnimationManager sets. The jersey and shorts menus call UIManager's
+    // A menu: its Animator's isOpen is what AnimationManager sets, and its clips fade its canvas group. The jersey and shorts menus call UIManager's
     // LoadJersey / LoadShorts once open, as their opening clips' events do; the shorts menu's clip also switches
     // its part list back on, which LoadingJersey switches off when the user goes back to the jersey.
     static Animator Menu(string name, Transform canvas, params UnityAction[] opened)
     {
         var menu = Ui<Animator>(name, canvas);
+        menu.gameObject.AddComponent<CanvasGroup>().alpha = 0;
+        menu.gameObject.AddComponent<MenuFade>();
         if (opened.Length > 0)
         {
             var handler = menu.gameObject.AddComponent<MenuOpened>();
@@ -359,5 +364,14 @@ public class MenuOpened : MonoBehaviour
     void Opened()
     {
         opened.Invoke();
+    }
+}
+
+// Stands in for a menu's opening and closing clips: shown while open, faded out while closed.
+public class MenuFade : MonoBehaviour
+{
+    void Update()
+    {
+        GetComponent<CanvasGroup>().alpha = GetComponent<Animator>().GetBool("isOpen") ? 1 : 0;
     }
 }

@@ -19,7 +19,7 @@ public static class LoginScene
             cms.GetComponent<ZenvirixCMS>().developmentBuild = true;
         }
 
-        var canvas = Game.Make("Canvas", null, typeof(Canvas)).transform;
+        var canvas = Game.Make("Canvas", null, typeof(Canvas), typeof(CanvasGroup)).transform;
         var login = Game.Make("Login", canvas, typeof(LoginSceneScript)).GetComponent<LoginSceneScript>();
         login.emailField = Game.Make("Email", canvas, typeof(InputField)).GetComponent<InputField>();
         login.passwordField = Game.Make("Password", canvas, typeof(InputField)).GetComponent<InputField>();
@@ -41,6 +41,9 @@ public static class LoginScene
         var ad = Game.Make("NativeAd", canvas, typeof(NativeAdTest)).GetComponent<NativeAdTest>();
         ad.yes = true;
         ad.iconImage = Game.Make("Icon", ad.transform, typeof(Image), typeof(Button)).GetComponent<Image>();
+        ad.title = Game.Make("Title", ad.transform, typeof(Text)).GetComponent<Text>();
+        ad.callToActionButton = Game.Make("CallToAction", ad.transform, typeof(Button)).GetComponent<Button>();
+        ad.callToAction = Game.Make("Text", ad.callToActionButton.transform, typeof(Text)).GetComponent<Text>();
 
         eventSystem.SetActive(true);
         if (cms != null)

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using AudienceNetwork;
 
 [RequireComponent(typeof(CanvasRenderer))]
 [RequireComponent(typeof(RectTransform))]
@@ -41,6 +42,8 @@ public class NativeAdTest : MonoBehaviour
     Transform parent;
 
     public static bool removeNative = false;
+
+    NativeAd nativeAd;
 
     int reload = 2;
 
@@ -189,6 +192,35 @@ public class NativeAdTest : MonoBehaviour
 
     public void LoadAd()
     {
+        NativeAd nativeAd = new NativeAd(ZenvirixCMS.Instance.placementId);
+        this.nativeAd = nativeAd;
+
+        nativeAd.NativeAdDidLoad = (delegate ()
+        {
+            Log("NativeAd loaded.");
+            title.text = nativeAd.Title;
+            callToAction.text = nativeAd.CallToAction;
+
+            if (cover_or_icon)
+                coverImage.sprite = nativeAd.CoverImage;
+            else
+                iconImage.sprite = nativeAd.IconImage;
+
+            nativeAd.RegisterGameObjectForImpression(gameObject, new Button[] { callToActionButton, image }, uiCamera);
+            logImpression = false;
+            loaded = true;
+        });
+        nativeAd.NativeAdDidFailWithError = (delegate (string error)
+        {
+            Log("NativeAd failed to load with error: " + error);
+        });
+        nativeAd.NativeAdWillLogImpression = (delegate ()
+        {
+            Log("NativeAd logged impression.");
+        });
+        nativeAd.NativeAdDidClick = NativeClicked;
+
+        nativeAd.LoadAd();
     }
 
     IEnumerator LoadInTime(float time)
@@ -217,6 +249,11 @@ public class NativeAdTest : MonoBehaviour
 
     public void LogImpression()
     {
+        if (loaded && !logImpression)
+        {
+            logImpression = true;
+            nativeAd.ExternalLogImpression();
+        }
     }
 
     IEnumerator ReloadTime()

@@ -150,6 +150,49 @@ public class CmsTests
             Assert.Null(GameObject.Find("NativeAdBanner"));
             Assert.NotNull(Session.Find("NativeAd"));
             Assert.Equal(1, s.log.Count(l => l == "NativeAd ready to load."));
+            // No placement was answered: the ad service refuses it.
+            Assert.True(s.Logged("NativeAd failed to load with error:"));
+            Assert.Equal("", Session.Get<NativeAdTest>("NativeAd").title.text);
+            s.NoErrors();
+        }
+    }
+
+    static int Impressions(Session s) => s.log.Count(l => l == "NativeAd logged impression.");
+
+    // The ads load the placement the activity answered and each logs one impression once its menu shows; a click
+    // loads the next ad.
+    [Fact]
+    public void NativeAdsShowTheAnsweredPlacementAndLogAnImpressionOnceShown()
+    {
+        using (var s = new Session(withServer: true))
+        {
+            s.Cmd("ZenvirixCMS NativeAdsResults placement-7", "ZenvirixCMS UserType reg", "wait 0.1");
+            var login = Session.Get<NativeAdTest>("NativeAd");
+            Assert.Equal("Ad placement-7", login.title.text);
+            Assert.Equal("Open placement-7", login.callToAction.text);
+            Assert.NotNull(login.iconImage.sprite);
+            Assert.Equal(1, Impressions(s));
+
+            s.Cmd("Email = alice@example.com", "Password = alice123", "Login LoginRegular");
+            Designer(s);
+            s.Wait(1.5f);
+            var banner = Session.Get<NativeAdTest>("NativeAdBanner");
+            Assert.Equal("Ad placement-7", banner.title.text);
+            Assert.NotNull(banner.coverImage.sprite);
+            Assert.Equal("Ad placement-7", Session.Get<NativeAdTest>("NativeAd").title.text);
+            Assert.Equal(2, Impressions(s));
+
+            s.Cmd("NativeAdBanner/CallToAction Press", "wait 0.5");
+            Assert.True(s.Logged("[AudienceNetwork] click(placement-7)"));
+            Assert.Equal(3, Impressions(s));
+
+            // The photo screen's ad shows with the preview.
+            s.Cmd("GameManager NewPreset");
+            for (int i = 0; i < 10; i++)
+                s.Cmd("GameManager NextPhase");
+            s.Until(() => GameManager.gamePhase == GameManager.PHASE.PREVIEW, "the preview");
+            s.Wait(1.5f);
+            Assert.Equal(4, Impressions(s));
             s.NoErrors();
         }
     }
