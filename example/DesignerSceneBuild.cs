@@ -315,9 +315,10 @@ public static partial class DesignerScene
         return native;
     }
 
-    // A menu: its Animator's isOpen is what AnimationManager sets, and its clips fade its canvas group. The jersey and shorts menus call UIManager's
-    // LoadJersey / LoadShorts once open, as their opening clips' events do; the shorts menu's clip also switches
-    // its part list back on, which LoadingJersey switches off when the user goes back to the jersey.
+    // A menu: its Animator's isOpen is what AnimationManager sets, and its clips fade its canvas group. The jersey
+    // and shorts menus call UIManager's LoadJersey / LoadShorts once open, as their opening clips' events do; the
+    // shorts menu's clip also switches its part list back on, which LoadingJersey switches off when the user goes
+    // back to the jersey.
     static Animator Menu(string name, Transform canvas, params UnityAction[] opened)
     {
         var menu = Ui<Animator>(name, canvas);
