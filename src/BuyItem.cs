@@ -20,8 +20,8 @@ public class BuyItem : MonoBehaviour
     public void ChangeOpacity(int value)
     {
         this.value = value;
-        StopCoroutine(OpacityChanger());
-        StartCoroutine(OpacityChanger());
+        StopCoroutine("OpacityChanger");
+        StartCoroutine("OpacityChanger");
     }
 
     IEnumerator OpacityChanger()

@@ -63,12 +63,12 @@ public class DataManagerJersey : MonoBehaviour
     {
         for (int i = 1; i <= lastSave; i++)
         {
-            var fileLocation = string.Format("{0}/Save" + i, Application.persistentDataPath);
+            var fileLocation = string.Format("{0}/zxcv/" + i, Application.persistentDataPath);
             try
             {
-                if (File.Exists(fileLocation))
+                if (Directory.Exists(fileLocation))
                 {
-                    File.Delete(fileLocation);
+                    Directory.Delete(fileLocation, true);
                 }
             }
             catch (Exception e)
@@ -253,6 +253,7 @@ public class DataManagerJersey : MonoBehaviour
                     }
                     if (Time.realtimeSinceStartup - timeStart > 20 && image.progress < .75f)
                     {
+                        image.Dispose();
                         image = new WWW(url);
                         timeStart = Time.realtimeSinceStartup;
                         yield return null;
@@ -446,6 +447,8 @@ public class DataManagerJersey : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            UploadScreen.instance.SetInformationText("FAILED");
+            yield break;
         }
         BinaryReader br = new BinaryReader(fs);
         GameManager.instance.uiManager.animationManager.UploadPopupOpenClose();

@@ -121,6 +121,7 @@ public class GuestModeSave : MonoBehaviour {
 	{
 		RenderTexture rt = new RenderTexture(photoWidth, photoHeight, 32);
 		backCam.targetTexture = rt;
+		Destroy(actualPhoto);
 		actualPhoto = new Texture2D(photoWidth, photoHeight, TextureFormat.RGBA32, false);
 		backCam.Render();
 		// ReadPixels copies from the active render texture, so rt must be active before this read.
@@ -136,6 +137,7 @@ public class GuestModeSave : MonoBehaviour {
 		RenderTexture rt2 = new RenderTexture(photoWidth, photoHeight, 32);
 		uiCam.targetTexture = rt2;
 		// A fresh texture, so the scene pixels already copied into allPixels are kept.
+		Destroy(actualPhoto);
 		actualPhoto = new Texture2D(photoWidth, photoHeight, TextureFormat.RGBA32, false);
 		uiCam.Render();
 		RenderTexture.active = rt2;

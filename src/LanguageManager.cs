@@ -365,7 +365,7 @@ class LanguageManager : MonoBehaviour
             return;
         }
 
-        fields = GetType().GetFields();
+        fields = GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
         transform.name = "LanguageManager";
 
@@ -416,7 +416,7 @@ class LanguageManager : MonoBehaviour
             {
                 for (int i = 0; i < fields.Length; i++)
                 {
-                    if (fields[i].FieldType == typeof(string) && fields[i].Name != "chosenLanguage" && fields[i].Name != "badLanguages")
+                    if (fields[i].FieldType == typeof(string) && fields[i].Name != "chosenLanguage" && fields[i].Name != "arialLanguages")
                     {
                         fields[i].SetValue(this, FixText((string)fields[i].GetValue(this)));
                     }

@@ -11,7 +11,7 @@ public class LoadScreen : MonoBehaviour
     private void Awake()
     {
        
-        if(Instance != null) { Destroy(this);}
+        if(Instance != null) { Destroy(this); return; }
         Instance = this;
     }
 

@@ -9,7 +9,10 @@ public class NameController : MonoBehaviour {
     private void Awake()
     {
         if (instance != null)
+        {
             Destroy(this);
+            return;
+        }
 
         instance = this;
     }

@@ -80,6 +80,7 @@ public class SaveHelper : MonoBehaviour
         RenderCamerasController.instance.SetJerseyCamera(false);
 
         RenderTexture.active = shorts;
+        Destroy(tex);
         tex = new Texture2D(shorts.width, shorts.height, TextureFormat.RGB24, false);
         tex.ReadPixels(new Rect(0, 0, shorts.width, shorts.height), 0, 0);
         tex.Apply();
@@ -93,6 +94,7 @@ public class SaveHelper : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         RenderTexture.active = neck;
+        Destroy(tex);
         tex = new Texture2D(neck.width, neck.height, TextureFormat.RGB24, false);
         tex.ReadPixels(new Rect(0, 0, neck.width, neck.height), 0, 0);
         tex.Apply();
@@ -107,6 +109,7 @@ public class SaveHelper : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         RenderTexture.active = shoulder;
+        Destroy(tex);
         tex = new Texture2D(shoulder.width, shoulder.height, TextureFormat.RGB24, false);
         tex.ReadPixels(new Rect(0, 0, shoulder.width, shoulder.height), 0, 0);
         tex.Apply();

@@ -60,7 +60,7 @@ public class SelectStarsScript : MonoBehaviour, IPointerEnterHandler, IPointerEx
         }
 
         valueToReach = rest;
-        StartCoroutine(AnimateBar(rest));
+        StartCoroutine("AnimateBar", rest);
 
     }
 

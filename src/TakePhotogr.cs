@@ -51,6 +51,7 @@ public class TakePhotogr : MonoBehaviour
 
         // A separate texture is built from the copied pixel array because temp.actualPhoto is
         // destroyed just below.
+        Destroy(photoFromCoroutine);
         photoFromCoroutine = new Texture2D(photoWidth, photoHeight);
         photoFromCoroutine.SetPixels32(temp.allPixels);
         photoFromCoroutine.Apply();
@@ -113,6 +114,7 @@ public class TakePhotogr : MonoBehaviour
 
             RenderTexture rt2 = new RenderTexture(photoWidth, photoHeight, 32);
             uiCam.targetTexture = rt2;
+            GameObject.Destroy(actualPhoto);
             actualPhoto = new Texture2D(photoWidth, photoHeight, TextureFormat.ARGB32, false);
 
 
@@ -136,7 +138,7 @@ public class TakePhotogr : MonoBehaviour
             {
                 if (allPixels2[i].a > 0)
                 {
-                    allPixels[i] = Color32.Lerp(allPixels[i], allPixels2[i], (float)allPixels2[i].a);
+                    allPixels[i] = Color32.Lerp(allPixels[i], allPixels2[i], allPixels2[i].a / 255f);
                 }
             }
             actualPhoto.SetPixels32(allPixels);

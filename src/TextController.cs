@@ -39,6 +39,7 @@ public class TextController : MonoBehaviour {
             gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color", newColor);
             yield return null;
         }
+        gameObject.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(1, 1, 1, aValue));
     }
 
 }

@@ -18,6 +18,7 @@ public class TokenManager : MonoBehaviour
         if (instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         instance = this;
     }

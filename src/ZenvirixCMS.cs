@@ -248,12 +248,12 @@ public class ZenvirixCMS : MonoBehaviour
     }
 
     /// <summary>
-    /// The incoming string is passed on as the video id for the server call; an empty string sends
-    /// nothing.
+    /// The incoming string is passed on as the video id for the server call; an empty string, or a
+    /// guest, who has no user id, sends nothing.
     /// </summary>
     void RewardFinished(string amount)
     {
-        if(amount != string.Empty)
+        if(amount != string.Empty && !DataFetcher.GuestMode)
         {
              StartCoroutine(RewardSendRequest(amount));
         }
@@ -296,12 +296,14 @@ public class ZenvirixCMS : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log(www.error);
+            www.Dispose();
             yield break;
         }
 
         MarkVideoAsWatchedResults vData = new MarkVideoAsWatchedResults();
         Debug.Log(www.text);
         JsonUtility.FromJsonOverwrite(www.text, vData);
+        www.Dispose();
         // When Status is false, ContextObject carries the server's message, which is only logged.
         if (!vData.MarkVideoAsWatchedResult.Status)
         {

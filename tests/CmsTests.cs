@@ -244,19 +244,20 @@ public class CmsTests
     }
 
     static Type Language => typeof(ZenvirixCMS).Assembly.GetType("LanguageManager");
-    static string Text(string field) => (string)Language.GetField(field).GetValue(null);
+    const System.Reflection.BindingFlags Texts = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+    static string Text(string field) => (string)Language.GetField(field, Texts).GetValue(null);
 
     [Fact]
     public void TheLanguageFileFillsTheTextsAndAMissingOneKeepsTheBuiltInTexts()
     {
         using (var s = new Session())
         {
-            var fields = Language.GetFields().Where(f => f.FieldType == typeof(string) && f.Name != "chosenLanguage" && f.Name != "arialLanguages")
+            var fields = Language.GetFields(Texts).Where(f => f.FieldType == typeof(string) && f.Name != "chosenLanguage" && f.Name != "arialLanguages")
                 .Select(f => f.Name).ToArray();
             var file = System.Xml.Linq.XElement.Load(Path.Combine(EngineHost.resourcesRoot, "xmls/inGameText/Language_en.xml"));
             Assert.Equal(fields, file.Elements().Select(e => e.Name.LocalName));
             Assert.Equal("_en", Text("chosenLanguage"));
-            Assert.Equal(file.Elements().Last().Value, Text("searchPlayers"));
+            Assert.Equal(file.Elements().Last().Value, Text("notProText"));
             Assert.False(s.Logged("Doslo je do greske"));
 
             PlayerPrefs.SetString("choosenLanguage", "_de");
@@ -276,6 +277,7 @@ public class CmsTests
             Game.Start();
             Assert.Equal("ageText\u0628", Text("ageText"));
             Assert.Equal("searchPlayers\u0628", Text("searchPlayers"));
+            Assert.Equal("errorTitle\u0628", Text("errorTitle"));
         }
     }
 

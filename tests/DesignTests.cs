@@ -451,6 +451,12 @@ public class DesignTests
             var images = LayerObjects(false).Concat(LayerObjects(true)).Select(t => t.GetComponentInChildren<RawImage>()).ToArray();
             Assert.Equal(6, images.Length);
             Assert.All(images, i => Assert.Equal((4, 2), (i.texture.width, i.texture.height)));
+
+            // A file that cannot be opened fails without reading it.
+            s.Cmd("DataManagerJersey FileSelected " + png);
+            s.Wait(1);
+            Assert.Equal("FAILED", UploadScreen.instance.info.text);
+            Assert.Equal(3, LayerObjects(true).Length);
             s.NoErrors();
         }
     }

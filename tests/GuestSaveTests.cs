@@ -285,6 +285,11 @@ public class GuestSaveTests
             Assert.True(guest.tokenButton.activeSelf);
             Photo(s, guest);
             Assert.True(guest.tokenButton.activeSelf);
+            // A second photo releases the first one.
+            var first = guest.scr.texture;
+            s.Cmd("GuestModeSave TakePhotoClick");
+            s.Until(() => !ReferenceEquals(guest.scr.texture, first), "the second photo");
+            Assert.True(first == null);
             s.NoErrors();
         }
     }
@@ -296,6 +301,10 @@ public class GuestSaveTests
         {
             Guest(s);
             var photographer = Session.Get<TakePhotogr>("TakePhotogr");
+            // A half-transparent red UI over a blue scene.
+            photographer.uiCamera.clearFlags = CameraClearFlags.Skybox;
+            photographer.uiCamera.backgroundColor = new Color(1, 0, 0, 0.5f);
+            photographer.activeCam.backgroundColor = Color.blue;
             s.Cmd("key A");
             s.Until(() => photographer.rawPhotograph.texture != null, "the photograph");
 
@@ -304,8 +313,20 @@ public class GuestSaveTests
             var file = Directory.GetFiles(Application.persistentDataPath + "/MyBaskteballManager", "Picture *.png").Single();
             var photo = Png(File.ReadAllBytes(file));
             Assert.Equal(new[] { 64, 36 }, new[] { photo.width, photo.height });
-            var scene = (Color32)photographer.activeCam.backgroundColor;
-            Assert.Equal(new[] { scene.r, scene.g, scene.b }, new[] { photo.GetPixels32()[0].r, photo.GetPixels32()[0].g, photo.GetPixels32()[0].b });
+            var blend = photo.GetPixels32()[0];
+            Assert.Equal(new[] { 128, 0, 127 }, new int[] { blend.r, blend.g, blend.b });
+
+            // A second photo releases the first one's textures.
+            s.Cmd("key A");
+            s.Until(() => !ReferenceEquals(photographer.rawPhotograph.texture, shown), "the second photograph");
+            Assert.True(shown == null);
+            var capture = new TakePhotogr.Photography(4, 2, photographer.activeCam, photographer.uiCamera);
+            var steps = capture.TakePhoto();
+            steps.MoveNext();
+            var scenePhoto = capture.actualPhoto;
+            steps.MoveNext();
+            EngineHost.Frame();
+            Assert.True(scenePhoto == null);
             s.NoErrors();
         }
     }
@@ -321,6 +342,16 @@ public class GuestSaveTests
             Assert.Equal(new[] { Screen.width, Screen.height }, new[] { thumb.width, thumb.height });
             // Its black and white renders differ everywhere: nothing is drawn, so the thumb is clear.
             Assert.Equal(0f, thumb.GetPixel(Screen.width / 2, Screen.height / 2).a);
+            // Woken but not yet enabled, its helper cameras stay off: the screen keeps the main camera's clear colour.
+            var recorder = new GameObject("Recorder");
+            recorder.SetActive(false);
+            recorder.AddComponent<Camera>().enabled = false;
+            recorder.AddComponent<TransparentBackgroundScreenshotRecorder>().enabled = false;
+            recorder.SetActive(true);
+            EngineHost.Frame();
+            var screen = new Texture2D(1, 1);
+            screen.ReadPixels(new Rect(0, 0, 1, 1), 0, 0);
+            Assert.Equal((Color32)Camera.main.backgroundColor, screen.GetPixels32()[0]);
             s.NoErrors();
         }
     }

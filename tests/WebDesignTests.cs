@@ -332,6 +332,26 @@ public class WebDesignTests
         }
     }
 
+    // A guest, who has no user id, sends nothing for a finished video; a second TokenManager leaves the first.
+    [Fact]
+    public void AGuestsVideoSendsNothingAndASecondTokenManagerLeavesTheFirst()
+    {
+        using (var s = new Session(true))
+        {
+            s.Cmd("Login ContinueAsGuest");
+            s.Until(() => GameManager.gamePhase == GameManager.PHASE.MAIN, "the MAIN phase");
+            s.Cmd("ZenvirixCMS RewardFinished video-1");
+            s.Wait(1);
+            Assert.False(s.Logged("MarkVideoAsWatchedResult"));
+
+            var first = TokenManager.instance;
+            new GameObject("TokenManager").AddComponent<TokenManager>();
+            EngineHost.Frame();
+            Assert.Same(first, TokenManager.instance);
+            s.NoErrors();
+        }
+    }
+
     [Fact]
     public void ASaveTheTokensDoNotCoverFailsAndThePopupClosesAfterTimeToWait()
     {

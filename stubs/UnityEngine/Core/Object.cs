@@ -190,6 +190,14 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, value != null);
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            var e = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
+            return e == null ? null : Engine.StartCoroutine(this, e, methodName);
+        }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => routine != null && ReferenceEquals(c.m_root, routine));
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => ReferenceEquals(c, routine));
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_method == methodName);
