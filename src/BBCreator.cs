@@ -283,6 +283,11 @@ public class BBCreator : MonoBehaviour
             }
         }
 
+        for (int i = 0; i < particles.Length; i++)
+        {
+            tmpModel.particlesOfModel[i] = particles[i].gameObject;
+        }
+
         Destroy(newPart);
 
         return tmpModel;
@@ -412,7 +417,7 @@ public class BBCreator : MonoBehaviour
     {
         SkinnedMeshRenderer skinMeshRend = _target.AddComponent<SkinnedMeshRenderer>();
         skinMeshRend.sharedMesh = _source.sharedMesh;
-        skinMeshRend.materials = _source.materials;
+        skinMeshRend.sharedMaterials = _source.sharedMaterials;
 
         return skinMeshRend;
     }
@@ -473,7 +478,10 @@ public class BBCreator : MonoBehaviour
 
     public void HidePart(int index)
     {
-        partObject[index].DeleteObjects();
+        if (partObject[index] != null)
+            partObject[index].DeleteObjects();
+
+        partObject[index] = null;
     }
 
     public void ChangeJersey(int index)
@@ -637,7 +645,8 @@ public class BBCreator : MonoBehaviour
 
             for (int i = 0; i < particlesOfModel.Length; i++)
             {
-                particlesOfModel[i].GetComponent<ParticleSystem>().Stop();
+                if (particlesOfModel[i] != null)
+                    particlesOfModel[i].GetComponent<ParticleSystem>().Stop();
             }
         }
 

@@ -249,6 +249,10 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
         }
         #endregion
 
+        for (int i = 0; i < childParticles.Length; i++) {
+            newPart.particlesOfModel[i] = childParticles[i].gameObject;
+        }
+
         Destroy(instance);
 
         return newPart;
@@ -358,7 +362,7 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
     private SkinnedMeshRenderer AddSkinnedMeshRenderer(SkinnedMeshRenderer _source, GameObject _target) {
         SkinnedMeshRenderer newRenderer = (SkinnedMeshRenderer)_target.AddComponent<SkinnedMeshRenderer>();
         newRenderer.sharedMesh = _source.sharedMesh;
-        newRenderer.materials = (Material[])_source.materials;
+        newRenderer.sharedMaterials = (Material[])_source.sharedMaterials;
         return newRenderer;
     }
 
@@ -506,8 +510,11 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
     }
 
     public void HidePart(int index) {
-        partObject[index].DeleteObjects();
+        if (partObject[index] != null) {
+            partObject[index].DeleteObjects();
+        }
 
+        partObject[index] = null;
 
     }
 
@@ -558,7 +565,9 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
             }
 
             for (int i = 0; i < particlesOfModel.Length; i++) {
-                particlesOfModel[i].GetComponent<ParticleSystem>().Stop();
+                if (particlesOfModel[i] != null) {
+                    particlesOfModel[i].GetComponent<ParticleSystem>().Stop();
+                }
             }
         }
 

@@ -72,6 +72,8 @@ public class Bodypart : MonoBehaviour {
 
     private int oldColorPressed;
 
+    private Coroutine positioning;
+
 
     void Awake() {
         EventsManager.OnBodypartPressed += BodypartSelectDeselectEvent;
@@ -88,6 +90,8 @@ public class Bodypart : MonoBehaviour {
         color_1_State = new ColorStateBodypart();
         color_2_State = new ColorStateBodypart();
         color_3_State = new ColorStateBodypart();
+
+        colorPressed = -1;
     }
 
     
@@ -483,7 +487,7 @@ public class Bodypart : MonoBehaviour {
 
                 CloseLayerTool();
 
-                StopCoroutine(PositionObjectInScroll());
+                StopCoroutine(positioning);
             } else {
                 selected = true;
 
@@ -513,7 +517,7 @@ public class Bodypart : MonoBehaviour {
                     settingsLayers.SetBool("isOpen", true);
                 }
 
-                StartCoroutine(WaitALittle());
+                positioning = StartCoroutine(WaitALittle());
             }
         } else {
             if (selected) {
@@ -542,7 +546,7 @@ public class Bodypart : MonoBehaviour {
 
                 CloseLayerTool();
 
-                StopCoroutine(PositionObjectInScroll());
+                StopCoroutine(positioning);
             }
         }
     }
@@ -561,7 +565,7 @@ public class Bodypart : MonoBehaviour {
     IEnumerator WaitALittle() {
         yield return new WaitForSeconds(0.6f);
 
-        StartCoroutine(PositionObjectInScroll());
+        positioning = StartCoroutine(PositionObjectInScroll());
     }
 
 

@@ -16,6 +16,7 @@ public class IconMover : MonoBehaviour
     public float outlineWidth = 0.25f;
     float speedForPlatforms;
     bool outline = true;
+    Coroutine blink;
 
     private void Awake()
     {
@@ -62,11 +63,11 @@ public class IconMover : MonoBehaviour
 
         if (movable)
         {
-            StartCoroutine(SelectedLayer());
+            blink = StartCoroutine(SelectedLayer());
         }
         else
         {
-            StopCoroutine(SelectedLayer());
+            StopCoroutine(blink);
             ResetColors();
         }
     }

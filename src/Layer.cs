@@ -163,6 +163,7 @@ public class Layer : MonoBehaviour
         {
             layerType = 0;
             HasLayer(true);
+            Destroy(tex);
             tex= LayersManager.instance.ReturnTexture();
             aspect = (tex.height*1.0f) / (tex.width *1.0f);
             CreateLayer();
@@ -380,7 +381,7 @@ public class Layer : MonoBehaviour
             selectedNormal = mesh.transform.TransformVector(selectedNormal);
             selectedTransformRotation.position = selectedPos;
             selectedTransformRotation.rotation = Quaternion.LookRotation(selectedNormal);
-            ccs.RotateToHorizontal(selectedTransformRotation.rotation.y * 180);
+            ccs.RotateToHorizontal(selectedTransformRotation.rotation.eulerAngles.y);
         }
     }
 

@@ -32,6 +32,7 @@ public class LayerEdit : MonoBehaviour
     void Awake()
     {
         instance = this;
+        colorPressed = -1;
     }
 
     void Start()

@@ -32,6 +32,7 @@ public class LayersManager : MonoBehaviour
     private SkinnedMeshRenderer mesh;
 
     private Vector3[] vertices;
+    private List<int> foundIndex;
 
     private Vector3 upperLeft;
     private Vector3 upperRight;
@@ -133,7 +134,7 @@ public class LayersManager : MonoBehaviour
 
         Transform[] placements = model.transform.GetComponentsInChildren<Transform>();
 
-        List<int> foundIndex = new List<int>();
+        foundIndex = new List<int>();
 
         List<int> placesIndex = new List<int>();
 
@@ -246,12 +247,12 @@ public class LayersManager : MonoBehaviour
         first = NearestVertexTo(v3);
         if (first != -1)
         {
-            corners.Add(first);
+            corners.Add(foundIndex[first]);
         }
         int second = NearestVertexTo(v3, first);
         if (second != -1)
         {
-            corners.Add(second);
+            corners.Add(foundIndex[second]);
         }
 
         SortTwoVectors(corners, mesh.sharedMesh);
@@ -325,11 +326,13 @@ public class LayersManager : MonoBehaviour
     {
         if (currentLayer.objectId == 0)
         {
+            Destroy(jerseyLayers[currentLayer.layerIndex]);
             jerseyLayers[currentLayer.layerIndex] = tex;
             jerseyLayerIndexOrder.Add(currentLayer.layerIndex);
         }
         if (currentLayer.objectId == 1)
         {
+            Destroy(shortsLayers[currentLayer.layerIndex]);
             shortsLayers[currentLayer.layerIndex] = tex;
             shortsLayerIndexOrder.Add(currentLayer.layerIndex);
         }

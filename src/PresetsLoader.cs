@@ -94,7 +94,7 @@ public class PresetsLoader : MonoBehaviour
         {
             yield return null;
             yield return null;
-            if (presetsHolderPremium.transform.childCount > i)
+            if (presetsHolderPremium.transform.childCount > i + 1)
             {
                 presetsHolderPremium.transform.GetChild(i+1).gameObject.SetActive(true);
             }
@@ -156,10 +156,11 @@ public class PresetsLoader : MonoBehaviour
         }
         if (premium)
         {
+            presetButtonsPremium.Clear();
             for (int i = 0; i < GameManager.instance.dataManager.savedPremiums.Count; ++i)
             {
 
-                if (presetsHolderPremium.transform.childCount > i)
+                if (presetsHolderPremium.transform.childCount > i + 1)
                 {
                     temp = presetsHolderPremium.transform.GetChild(i+1).gameObject;
                 }
@@ -221,11 +222,11 @@ public class PresetsLoader : MonoBehaviour
     {
         if (upClicked)
         {
-            presets.verticalNormalizedPosition -= Time.deltaTime + speedOfScrollForButtons;
+            presets.verticalNormalizedPosition -= Time.deltaTime * speedOfScrollForButtons;
         }
         if (downClicked)
         {
-            presets.verticalNormalizedPosition += Time.deltaTime + speedOfScrollForButtons;
+            presets.verticalNormalizedPosition += Time.deltaTime * speedOfScrollForButtons;
         }
     }
 

@@ -43,6 +43,7 @@ public class TeamNameSetter : MonoBehaviour {
         else
         {
             teamNameInput.text = nameOnJersey.text;
+            text = nameOnJersey.text;
         }
 	}
 

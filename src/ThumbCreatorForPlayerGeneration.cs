@@ -161,8 +161,11 @@ public class ThumbCreatorForPlayerGeneration : MonoBehaviour {
 
         CalculateOutputTexture();
         SavePng();
-        // The copy exists only for this capture, so it is removed again and the light is switched
-        // off.
+        // The copy exists only for this capture, so it is removed again with its material copies and
+        // the light is switched off.
+        foreach (Material mat in frontCopy.transform.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterials) {
+            Destroy(mat);
+        }
         Destroy(frontCopy);
         lightObject.SetActive(false);
         StopCoroutine("CaptureFrame");

@@ -63,14 +63,14 @@ public class UIManager : MonoBehaviour
     {
         if (upClicked)
         {
-            bodypartList.verticalNormalizedPosition -= Time.deltaTime + speedOfScrollForButtons;
-            bodypartList_shorts.verticalNormalizedPosition -= Time.deltaTime + speedOfScrollForButtons;
+            bodypartList.verticalNormalizedPosition -= Time.deltaTime * speedOfScrollForButtons;
+            bodypartList_shorts.verticalNormalizedPosition -= Time.deltaTime * speedOfScrollForButtons;
         }
 
         if (downClicked)
         {
-            bodypartList.verticalNormalizedPosition += Time.deltaTime + speedOfScrollForButtons;
-            bodypartList_shorts.verticalNormalizedPosition += Time.deltaTime + speedOfScrollForButtons;
+            bodypartList.verticalNormalizedPosition += Time.deltaTime * speedOfScrollForButtons;
+            bodypartList_shorts.verticalNormalizedPosition += Time.deltaTime * speedOfScrollForButtons;
         }
     }
 

@@ -308,6 +308,17 @@ public class CmsTests
             player.ChangeJersey(2);
             Assert.Equal("jersey2", player.GetJerseyMesh().sharedMesh.name);
 
+            // A part whose model holds a particle system is built, then deleted and built again.
+            var sparks = new GameObject("Sparks");
+            sparks.AddComponent<ParticleSystem>();
+            sparks.transform.SetParent(((GameObject)Resources.Load("Parts/SHORTS/model")).transform, false);
+            generator.ShowPart(2);
+            generator.ShowPart(2);
+            player.ShowPart(2);
+            player.ShowPart(2);
+            EngineHost.Frame();
+            Assert.Single(skeleton.Cast<Transform>(), t => t.name == "SkinPart2");
+
             // A part switched off in the settings is not built.
             PlayerPrefs.SetInt("SHORTS", 0);
             s.Restart();

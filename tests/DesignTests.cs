@@ -60,7 +60,7 @@ public class DesignTests
         s.Wait(1.2f);
     }
 
-    // The first press on a part's colour button reopens the wheel, which opens 0.5 s later.
+    // A colour press opens the wheel, or, while another colour of the part is open, reopens it 0.5 s later.
     static void PressColor(Session s, Bodypart b, int button)
     {
         b.ColorPressed(button);
@@ -349,6 +349,7 @@ public class DesignTests
         using (var s = new Session())
         {
             Guest(s);
+            Assert.True(TeamNameSetter.HasText());
             var onJersey = Session.Find("TeamName").transform.GetChild(0).GetComponent<TextMeshProUGUI>();
             s.Cmd("TeamNameInput = sea lions");
             Assert.Equal("SEA LIONS", onJersey.text);
@@ -413,6 +414,41 @@ public class DesignTests
             Assert.Empty(LayerObjects(true));
             Assert.True(layer.plusIcon.activeSelf);
             Assert.False(Open(Menus.editTools));
+            s.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void TheLayerCornersTakeTheCornerVerticesUVsAndAPressTurnsTheCameraToTheLayersSide()
+    {
+        using (var s = new Session())
+        {
+            var layer = TextLayer(s, "hello");
+            // A vertex near the lower left corner comes first in the mesh; the corners keep their own vertices' UVs.
+            var quad = new GameObject("Quad");
+            var corners = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(0.5f, 0.5f, 0), new Vector3(-0.5f, 0.5f, 0) };
+            var mesh = new Mesh();
+            mesh.vertices = new[] { new Vector3(-0.4f, -0.5f, 0) }.Concat(corners).Concat(corners).ToArray();
+            mesh.uv = new[] { new Vector2(0.2f, 0), new Vector2(0.4f, 0), new Vector2(0, 0), new Vector2(0, 1), new Vector2(0.4f, 1),
+                new Vector2(0.5f, 0), new Vector2(0.9f, 0), new Vector2(0.9f, 1), new Vector2(0.5f, 1) };
+            quad.AddComponent<SkinnedMeshRenderer>().sharedMesh = mesh;
+            string[] markers = { "LL", "LR", "UR", "UL" };
+            for (int i = 0; i < 4; i++)
+            {
+                var marker = new GameObject(markers[i]).transform;
+                marker.SetParent(quad.transform, false);
+                marker.localPosition = corners[i];
+            }
+            LayersManager.instance.FindCorners(quad);
+            Assert.Equal(new[] { new Vector2(0.4f, 0), new Vector2(0, 0), new Vector2(0, 1), new Vector2(0.4f, 1) }, LayersManager.instance.frontCorners);
+            Assert.Equal(new[] { new Vector2(0.5f, 0), new Vector2(0.9f, 0), new Vector2(0.9f, 1), new Vector2(0.5f, 1) }, LayersManager.instance.backCorners);
+
+            // The jersey turned a quarter round faces +x and -x: a press on the layer turns the camera to one of them.
+            DesignManager.instance.bbc.GetJerseyMesh().transform.rotation = Quaternion.Euler(0, 90, 0);
+            layer.AddEditLayer();
+            s.Wait(0.1f);
+            float heading = LayersManager.instance.ccs.cam.transform.rotation.eulerAngles.y;
+            Assert.True(Mathf.Abs(heading - 90) < 0.1f || Mathf.Abs(heading - 270) < 0.1f, "heading " + heading);
             s.NoErrors();
         }
     }

@@ -108,6 +108,40 @@ public class WebDesignTests
         }
     }
 
+    // More store jerseys than the store's six buttons (after its title): the list made after a save switches on
+    // the buttons there are, and the next start makes a button for each.
+    [Fact]
+    public void StoreJerseysPastTheStoresButtonsGetButtonsAtTheNextStart()
+    {
+        using (var s = new Session(true))
+        {
+            LogIn(s, "alice");
+            string dir = s.server.DataDir;
+            s.server.Stop();
+            var store = new Store(dir);
+            var first = store.Jerseys.Single(j => j.Uid == Store0);
+            for (int i = 4; i <= 7; i++)
+            {
+                store.Jerseys.Add(new JerseyRecord { Uid = Store0.Replace("5001", "500" + i), Folder = first.Folder, Sequence = i, Price = 100 });
+            }
+            store.Save();
+            s.server = Server.Start(new System.Uri(Constants.DEVLink).Port, dir, TextWriter.Null);
+            s.Cmd("UIManager SaveDesign", "PresetsLoader ConfirmBuy");
+            Done(s);
+            s.NoErrors();
+
+            s.Restart();
+            LogIn(s, "alice");
+            s.Wait(1);
+            Assert.Equal(7, Data.savedPremiums.Count);
+            var holder = Session.Find("PresetsHolderPremium").transform;
+            Assert.Equal(7, Enumerable.Range(1, holder.childCount - 1).Count(i => holder.GetChild(i).gameObject.activeSelf));
+            s.Cmd("PresetsHolderPremium/Preset(Clone)#7 SelectedPremium");
+            Assert.Equal(Color.yellow, holder.GetChild(7).GetComponent<Button>().colors.normalColor);
+            s.NoErrors();
+        }
+    }
+
     [Fact]
     public void SavingANewDesignChargesItsPriceStoresItAndSelectsIt()
     {
