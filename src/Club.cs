@@ -30,6 +30,11 @@ public class Club {
         clubName = c.clubName;
         clubID = c.clubID;
         league = c.league;
+        country = c.country;
+        friendlyAvaiable = c.friendlyAvaiable;
+        history = c.history;
+        capacity = c.capacity;
+        players = c.players;
     }
 
 	public Club(String clubText) {

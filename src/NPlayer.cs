@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class PlayerStats
@@ -33,18 +34,18 @@ public class PlayerStats
 		competition = split[i++];
 		gamesPlayed = uint.Parse(split[i++]);
 		minutes = uint.Parse(split[i++]);
-		points = float.Parse(split[i++]);
+		points = float.Parse(split[i++], CultureInfo.InvariantCulture);
 		freeThrows = split[i++];
 		twoPoints = split[i++];
 		threePoints = split[i++];
-		offensiveRebounds = float.Parse(split[i++]);
-		defensiveRebounds = float.Parse(split[i++]);
-		assists = float.Parse(split[i++]);
-		stolenBalls = float.Parse(split[i++]);
-		blockedBalls = float.Parse(split[i++]);
-		lostBalls = float.Parse(split[i++]);
-		personalFouls = float.Parse(split[i++]);
-		index = float.Parse(split[i++]);
+		offensiveRebounds = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		defensiveRebounds = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		assists = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		stolenBalls = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		blockedBalls = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		lostBalls = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		personalFouls = float.Parse(split[i++], CultureInfo.InvariantCulture);
+		index = float.Parse(split[i++], CultureInfo.InvariantCulture);
 	}
 }
 
@@ -107,9 +108,9 @@ public class Play1er
 		rebound = uint.Parse(play[i++]);
 		assist = uint.Parse(play[i++]);
 		experience = uint.Parse(play[i++]);
-		overAllStars = float.Parse(play[i++])/2;
-		attackStars = float.Parse(play[i++])/2;
-		defenseStars = float.Parse(play[i++])/2;
+		overAllStars = float.Parse(play[i++], CultureInfo.InvariantCulture)/2;
+		attackStars = float.Parse(play[i++], CultureInfo.InvariantCulture)/2;
+		defenseStars = float.Parse(play[i++], CultureInfo.InvariantCulture)/2;
 		salary = play[i++];
 		clubName = play[i++];
 		clubID = uint.Parse(play[i++]);
@@ -147,9 +148,9 @@ public class Play1er
 		rebound = uint.Parse(play[i++]);
 		assist = uint.Parse(play[i++]);
 		experience = uint.Parse(play[i++]);
-		overAllStars = float.Parse(play[i++])/2;
-		attackStars = float.Parse(play[i++])/2;
-		defenseStars = float.Parse(play[i++])/2;
+		overAllStars = float.Parse(play[i++], CultureInfo.InvariantCulture)/2;
+		attackStars = float.Parse(play[i++], CultureInfo.InvariantCulture)/2;
+		defenseStars = float.Parse(play[i++], CultureInfo.InvariantCulture)/2;
 		salary = play[i++];
 		clubName = play[i++];
 		clubID = uint.Parse(play[i++]);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using WCF;
 using Xunit;
@@ -36,6 +37,20 @@ public class RecordTests
         Assert.False(total.average);
         Assert.True(player.AverageStats[0].average);
         Assert.Equal(new object[] { "Hawks", 30u, 12.5f, "80%", 14.5f }, new object[] { total.club, total.gamesPlayed, total.points, total.freeThrows, total.index });
+
+        // Dot decimals on a device whose decimal separator is a comma.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            string record = PlayerRecord.Replace(",7,9,5,", ",7.5,9,5,");
+            var de = new Play1er(record, Stats, Stats);
+            Assert.Equal(new[] { 3.75f, 3.75f, 12.5f }, new[] { new Play1er(record).OverAllStars, de.OverAllStars, de.TotalStats[0].points });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -47,6 +62,32 @@ public class RecordTests
         Assert.Equal(epoch.AddDays(1), logon.registrationDate);
         var person = JsonUtility.FromJson<Person>("{\"CreatedDate\":\"/Date(1512933147040+0200)/\"}");
         Assert.Equal(epoch.AddMilliseconds(1512933147040).AddHours(2), person.createdDate);
+
+        // West of UTC, with minutes in the offset, with none, and a date not set yet.
+        var at = epoch.AddMilliseconds(1512933147040);
+        Func<string, string> date = offset => "\"/Date(1512933147040" + offset + ")/\"";
+        Assert.Equal(at, JsonUtility.FromJson<Token>("{\"InsertDate\":" + date("-0500") + "}").insertDate);
+        Assert.Equal(at, GetCalendarEventsResult.CreateFromJSON("{\"EventDate\":" + date("-0500") + "}").eventDate);
+        var rookie = JsonUtility.FromJson<RookiePromotionNotification>("{\"NotificationDate\":" + date("-0500") + ",\"SeenDate\":null}");
+        Assert.Equal(at, rookie.notificationDate);
+        Assert.Equal(default(DateTime), rookie.seenDate);
+        var claim = JsonUtility.FromJson<ClaimTokensNotification>("{\"NotificationDate\":" + date("-0130") + ",\"ClaimDate\":" + date("+0130") + "}");
+        Assert.Equal(new[] { at.AddMinutes(-90), at.AddMinutes(90) }, new[] { claim.notificationDate, claim.claimDate });
+        Assert.Equal(at, JsonUtility.FromJson<GetGameNewsResult>("{\"GameNewsDate\":" + date("") + "}").gameNewsDate);
+    }
+
+    [Fact]
+    public void TheJerseysAnswerFillsItsJerseysAndTheirVisuals()
+    {
+        var result = GetJerseysRootObject.CreateFromJSON("{\"GetJerseysResult\":{\"TeamId\":101,"
+            + "\"OwnedJerseys\":[{\"Uid\":\"o1\",\"JerseyType\":1,\"IsDefault\":true,\"JerseyVisuals\":{\"FrontUrl\":\"http://x/f.png\",\"JsonData\":\"{}\"}}],"
+            + "\"StoreJerseys\":[{\"Uid\":\"s1\",\"Price\":50,\"JerseyVisuals\":{\"ThumbnailUrl\":\"http://x/t.png\"}}]}}").GetJerseysResult;
+        Assert.Equal(101, result.TeamId);
+        var owned = Assert.Single(result.OwnedJerseys);
+        Assert.Equal(new object[] { "o1", 1, true, "http://x/f.png", "{}" },
+            new object[] { owned.Uid, owned.JerseyType, owned.IsDefault, owned.JerseyVisuals.FrontUrl, owned.JerseyVisuals.JsonData });
+        var store = Assert.Single(result.StoreJerseys);
+        Assert.Equal(new object[] { "s1", 50, "http://x/t.png" }, new object[] { store.Uid, store.Price, store.JerseyVisuals.ThumbnailUrl });
     }
 
     [Fact]

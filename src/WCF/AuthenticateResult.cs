@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace WCF
@@ -98,7 +100,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_ExpiresOn = new DateTime(1970, 1, 1);
 					_ExpiresOn = _ExpiresOn
-						.AddMilliseconds(long.Parse(ExpiresOn.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(ExpiresOn, @"-?\d+").Value));
 				}
 				return _ExpiresOn;
 			}
@@ -112,47 +114,19 @@ namespace WCF
 		{
 		}
 
-		public string FrontUrl
-		{
-			get;
-			set;
-		}
+		public string FrontUrl;
 
-		public string Image1Url
-		{
-			get;
-			set;
-		}
+		public string Image1Url;
 
-		public string Image2Url
-		{
-			get;
-			set;
-		}
+		public string Image2Url;
 
-		public string Image3Url
-		{
-			get;
-			set;
-		}
+		public string Image3Url;
 
-		public string Image4Url
-		{
-			get;
-			set;
-		}
+		public string Image4Url;
 
-		public string JsonData
-		{
-			get;
-			set;
-		}
+		public string JsonData;
 
-		public string ThumbnailUrl
-		{
-			get;
-			set;
-		}
+		public string ThumbnailUrl;
 
 		public static JerseyVisuals CreateFromJSON(string jsonString)
 		{
@@ -172,35 +146,15 @@ namespace WCF
 		{
 		}
 
-		public bool IsDefault
-		{
-			get;
-			set;
-		}
+		public bool IsDefault;
 
-		public int JerseyType
-		{
-			get;
-			set;
-		}
+		public int JerseyType;
 
-		public JerseyVisuals JerseyVisuals
-		{
-			get;
-			set;
-		}
+		public JerseyVisuals JerseyVisuals;
 
-		public bool Purchased
-		{
-			get;
-			set;
-		}
+		public bool Purchased;
 
-		public string Uid
-		{
-			get;
-			set;
-		}
+		public string Uid;
 
 		public static OwnedJersey CreateFromJSON(string jsonString)
 		{
@@ -220,23 +174,11 @@ namespace WCF
 		{
 		}
 
-		public JerseyVisuals JerseyVisuals
-		{
-			get;
-			set;
-		}
+		public JerseyVisuals JerseyVisuals;
 
-		public int Price
-		{
-			get;
-			set;
-		}
+		public int Price;
 
-		public string Uid
-		{
-			get;
-			set;
-		}
+		public string Uid;
 
 		public static StoreJersey CreateFromJSON(string jsonString)
 		{
@@ -256,29 +198,13 @@ namespace WCF
 		{
 		}
 
-		public System.Collections.Generic.List<OwnedJersey> OwnedJerseys
-		{
-			get;
-			set;
-		}
+		public System.Collections.Generic.List<OwnedJersey> OwnedJerseys;
 
-		public System.Collections.Generic.List<StoreJersey> StoreJerseys
-		{
-			get;
-			set;
-		}
+		public System.Collections.Generic.List<StoreJersey> StoreJerseys;
 
-		public int TeamId
-		{
-			get;
-			set;
-		}
+		public int TeamId;
 
-		public int UserId
-		{
-			get;
-			set;
-		}
+		public int UserId;
 
 		public static GetJerseysResult CreateFromJSON(string jsonString)
 		{
@@ -298,11 +224,7 @@ namespace WCF
 		{
 		}
 
-		public GetJerseysResult GetJerseysResult
-		{
-			get;
-			set;
-		}
+		public GetJerseysResult GetJerseysResult;
 
 		public static GetJerseysRootObject CreateFromJSON(string jsonString)
 		{
@@ -354,7 +276,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_LastLoginDate = new DateTime(1970, 1, 1);
 					_LastLoginDate = _LastLoginDate
-						.AddMilliseconds(long.Parse(LastLoginDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(LastLoginDate, @"-?\d+").Value));
 				}
 				return _LastLoginDate;
 			}
@@ -369,7 +291,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_RegistrationDate = new DateTime(1970, 1, 1);
 					_RegistrationDate = _RegistrationDate
-						.AddMilliseconds(long.Parse(RegistrationDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(RegistrationDate, @"-?\d+").Value));
 				}
 				return _RegistrationDate;
 			}
@@ -418,9 +340,11 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_CreatedDate = new DateTime(1970, 1, 1);
 					_CreatedDate = _CreatedDate
-						.AddMilliseconds(long.Parse(CreatedDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(CreatedDate, @"-?\d+").Value));
+					int offset;
+					int.TryParse(Regex.Match(CreatedDate, @"(?<=\d)[+-]\d{4}").Value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out offset);
 					_CreatedDate = _CreatedDate
-						.AddHours(float.Parse(CreatedDate.Split(')')[0].Split('+')[1])/100);
+						.AddMinutes(offset / 100 * 60 + offset % 100);
 				}
 				return _CreatedDate;
 			}

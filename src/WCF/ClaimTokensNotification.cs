@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace WCF
@@ -32,9 +34,11 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_NotificationDate = new DateTime(1970, 1, 1);
 					_NotificationDate = _NotificationDate
-						.AddMilliseconds(long.Parse(NotificationDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(NotificationDate, @"-?\d+").Value));
+					int offset;
+					int.TryParse(Regex.Match(NotificationDate, @"(?<=\d)[+-]\d{4}").Value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out offset);
 					_NotificationDate = _NotificationDate
-						.AddHours(float.Parse(NotificationDate.Split(')')[0].Split('+')[1])/100);
+						.AddMinutes(offset / 100 * 60 + offset % 100);
 				}
 				return _NotificationDate;
 			}
@@ -44,12 +48,12 @@ namespace WCF
 		{
 			get 
 			{
-				if(_SeenDate.Year == 1)
+				if(_SeenDate.Year == 1 && !string.IsNullOrEmpty(SeenDate))
 				{
 					// "/Date(1512933147040+0130)/"
 					_SeenDate = new DateTime(1970, 1, 1);
 					_SeenDate = _SeenDate
-						.AddMilliseconds(long.Parse(SeenDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(SeenDate, @"-?\d+").Value));
 				}
 				return _SeenDate;
 			}
@@ -59,14 +63,16 @@ namespace WCF
 		{
 			get 
 			{
-				if(_ClaimDate.Year == 1)
+				if(_ClaimDate.Year == 1 && !string.IsNullOrEmpty(ClaimDate))
 				{
 					// "/Date(1512933147040+0130)/"
 					_ClaimDate = new DateTime(1970, 1, 1);
 					_ClaimDate = _ClaimDate
-						.AddMilliseconds(long.Parse(ClaimDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(ClaimDate, @"-?\d+").Value));
+					int offset;
+					int.TryParse(Regex.Match(ClaimDate, @"(?<=\d)[+-]\d{4}").Value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out offset);
 					_ClaimDate = _ClaimDate
-						.AddHours(float.Parse(ClaimDate.Split(')')[0].Split('+')[1])/100);
+						.AddMinutes(offset / 100 * 60 + offset % 100);
 				}
 				return _ClaimDate;
 			}
@@ -104,7 +110,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_MatchDate = new DateTime(1970, 1, 1);
 					_MatchDate = _MatchDate
-						.AddMilliseconds(long.Parse(MatchDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(MatchDate, @"-?\d+").Value));
 				}
 				return _MatchDate;
 			}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace WCF
@@ -63,7 +64,7 @@ namespace WCF
                     _EventDate = new DateTime(1970, 1, 1);
                     _EventDate = _EventDate.AddMilliseconds
                     (
-                        long.Parse(EventDate.Split(')')[0].Split('+')[0].Split('(')[1])
+                        long.Parse(Regex.Match(EventDate, @"-?\d+").Value)
                     );
                 }
                 return _EventDate;
@@ -145,7 +146,7 @@ namespace WCF
                     _InsertDate = new DateTime(1970, 1, 1);
                     _InsertDate = _InsertDate.AddMilliseconds
                     (
-                        long.Parse(InsertDate.Split(')')[0].Split('+')[0].Split('(')[1])
+                        long.Parse(Regex.Match(InsertDate, @"-?\d+").Value)
                     );
                 }
                 return _InsertDate;

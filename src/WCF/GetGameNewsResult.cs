@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace WCF
@@ -27,9 +29,11 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_GameNewsDate = new DateTime(1970, 1, 1);
 					_GameNewsDate = _GameNewsDate
-						.AddMilliseconds(long.Parse(GameNewsDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(GameNewsDate, @"-?\d+").Value));
+					int offset;
+					int.TryParse(Regex.Match(GameNewsDate, @"(?<=\d)[+-]\d{4}").Value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out offset);
 					_GameNewsDate = _GameNewsDate
-						.AddHours(float.Parse(GameNewsDate.Split(')')[0].Split('+')[1])/100);
+						.AddMinutes(offset / 100 * 60 + offset % 100);
 				}
 				return _GameNewsDate;
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace WCF
@@ -33,7 +34,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_NotificationDate = new DateTime(1970, 1, 1);
 					_NotificationDate = _NotificationDate
-						.AddMilliseconds(long.Parse(NotificationDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(NotificationDate, @"-?\d+").Value));
 				}
 				return _NotificationDate;
 			}
@@ -42,12 +43,12 @@ namespace WCF
 		{
 			get 
 			{
-				if(_SeenDate.Year == 1)
+				if(_SeenDate.Year == 1 && !string.IsNullOrEmpty(SeenDate))
 				{
 					// "/Date(1512933147040+0130)/"
 					_SeenDate = new DateTime(1970, 1, 1);
 					_SeenDate = _SeenDate
-						.AddMilliseconds(long.Parse(SeenDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(SeenDate, @"-?\d+").Value));
 				}
 				return _SeenDate;
 			}
@@ -61,7 +62,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_ClaimDate = new DateTime(1970, 1, 1);
 					_ClaimDate = _ClaimDate
-						.AddMilliseconds(long.Parse(ClaimDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(ClaimDate, @"-?\d+").Value));
 				}
 				return _ClaimDate;
 			}

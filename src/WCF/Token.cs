@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace WCF
@@ -24,7 +25,7 @@ namespace WCF
 					// "/Date(1512933147040+0130)/"
 					_InsertDate = new DateTime(1970, 1, 1);
 					_InsertDate = _InsertDate
-						.AddMilliseconds(long.Parse(InsertDate.Split(')')[0].Split('+')[0].Split('(')[1]));
+						.AddMilliseconds(long.Parse(Regex.Match(InsertDate, @"-?\d+").Value));
 				}
 				return _InsertDate;
 			}
