@@ -114,6 +114,7 @@ public static partial class DesignerScene
         presets.presetPrefab = presets.presetPrefabPremium = presetPrefab;
         presets.selectedColor = Color.yellow;
         presets.deselectedColor = Color.white;
+        presets.speedOfScrollForButtons = ui.speedOfScrollForButtons = 1f;
         // The store's list starts with its title: PresetsLoader takes store preset i from child i + 1 and reuses
         // the switched-off buttons the scene holds there (ActivatePresets switches one on per store jersey).
         presets.presetsHolderPremium = Ui("PresetsHolderPremium", main);
