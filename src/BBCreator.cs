@@ -91,14 +91,14 @@ public class BBCreator : MonoBehaviour
 
     public void SetMaterial( int partIndex, string partName, int matIndex )
     {
-        string pattern = "Parts/" + partName + "/" + matIndex;
+        string path = "Parts/" + partName + "/" + matIndex;
 
-        Material mat = (Material)Resources.Load( pattern, typeof(Material) );
+        Material mat = (Material)Resources.Load( path, typeof(Material) );
 
-        Renderer[] rend = partObject[partIndex].GetRenderers();
-        foreach( Renderer rest in rend )
+        Renderer[] renderers = partObject[partIndex].GetRenderers();
+        foreach( Renderer rend in renderers )
         {
-            rest.sharedMaterial = mat;
+            rend.sharedMaterial = mat;
         }
     }
 
@@ -250,31 +250,31 @@ public class BBCreator : MonoBehaviour
         {
             for (int i = 0; i < meshRends.Length; i++)
             {
-                Transform pos = meshRends[i].transform;
+                Transform partTransform = meshRends[i].transform;
 
-                if (pos.parent != null)
+                if (partTransform.parent != null)
                 {
-                    Transform tmpTrans;
-                    Vector3 posn = pos.localPosition * importScale;
-                    Vector3 sclae = pos.localScale;
+                    Transform bone;
+                    Vector3 localPos = partTransform.localPosition * importScale;
+                    Vector3 localScale = partTransform.localScale;
 
-                    Quaternion rotq = pos.localRotation;
-                    if (skeletonBones.FindBone(pos.parent.name, out tmpTrans))
+                    Quaternion localRot = partTransform.localRotation;
+                    if (skeletonBones.FindBone(partTransform.parent.name, out bone))
                     {
-                        pos.SetParent(tmpTrans, true);
-                        pos.localPosition = posn;
-                        pos.localScale = sclae;
-                        pos.localRotation = rotq;
+                        partTransform.SetParent(bone, true);
+                        partTransform.localPosition = localPos;
+                        partTransform.localScale = localScale;
+                        partTransform.localRotation = localRot;
                     }
                     else
                     {
-                        Debug.Log("Model " + pos.name + " nije zakacen za kost iz skeleta.");
-                        pos.SetParent( this.transform );
+                        Debug.Log("Model " + partTransform.name + " nije zakacen za kost iz skeleta.");
+                        partTransform.SetParent( this.transform );
                     }
                 }
                 else
                 {
-                    pos.SetParent( this.transform );
+                    partTransform.SetParent( this.transform );
                 }
 
                 tmpModel.partsOfModel[total] = meshRends[i].gameObject;
@@ -408,9 +408,7 @@ public class BBCreator : MonoBehaviour
 
         }
 
-        GameObject tmpObject = Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;
-
-        return tmpObject;
+        return Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;
     }
 
     private SkinnedMeshRenderer AddSkinnedMeshRenderer(SkinnedMeshRenderer _source, GameObject _target)
