@@ -106,8 +106,7 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
     }
 
     private IndividualModel CreatePart(int _modelIndex) {
-        GameObject instance = null;
-            instance = InstantiatePart(_modelIndex);
+        GameObject instance = InstantiatePart(_modelIndex);
 
 
 
@@ -352,17 +351,14 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
                 break;
         }
 
-        GameObject returnInstance = Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;
-
-
-        return returnInstance;
+        return Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;
     }
 
 
     private SkinnedMeshRenderer AddSkinnedMeshRenderer(SkinnedMeshRenderer _source, GameObject _target) {
-        SkinnedMeshRenderer newRenderer = (SkinnedMeshRenderer)_target.AddComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer newRenderer = _target.AddComponent<SkinnedMeshRenderer>();
         newRenderer.sharedMesh = _source.sharedMesh;
-        newRenderer.sharedMaterials = (Material[])_source.sharedMaterials;
+        newRenderer.sharedMaterials = _source.sharedMaterials;
         return newRenderer;
     }
 
@@ -407,9 +403,9 @@ public class BBCreatorForPlayerGenerator : MonoBehaviour {
         public bool FindBone(string _name, out Transform _transform) {
             _transform = null;
 
-            BoneInfo finded = new BoneInfo();
-            if (catalogue.TryGetValue(_name, out finded)) {
-                _transform = finded.transform;
+            BoneInfo found = new BoneInfo();
+            if (catalogue.TryGetValue(_name, out found)) {
+                _transform = found.transform;
                 return true;
             }
 
