@@ -179,24 +179,24 @@ public class Bodypart : MonoBehaviour {
 
             settingsTypes.gameObject.SetActive(details.settingsTypes);
 
-            int a = 0;
+            int typeCount = 0;
             if (details.imageType) {
                 txt = Resources.Load("Parts/Patterns/" + details.bodyPartName + "/#NumberOfIcons") as TextAsset;
 
                 if (txt != null)
-                    int.TryParse(txt.text,out a);
+                    int.TryParse(txt.text,out typeCount);
 
-                for (int i = 0; i < a; i++) {
+                for (int i = 0; i < typeCount; i++) {
                     tex = Resources.Load("Parts/Patterns/" + details.bodyPartName + "/" + (i + 1) + "i") as Texture;
 
                     if (tex != null) {
-                        GameObject x = Instantiate(imagePrefab);
+                        GameObject typeButton = Instantiate(imagePrefab);
 
-                        x.GetComponent<TypeChooser>().SetData(this, i+1, details.bodyPartName, tex);
+                        typeButton.GetComponent<TypeChooser>().SetData(this, i+1, details.bodyPartName, tex);
 
-                        x.transform.SetParent(typesContainer.transform, false);
+                        typeButton.transform.SetParent(typesContainer.transform, false);
 
-                        typesButtons.Add(x.GetComponent<Button>());
+                        typesButtons.Add(typeButton.GetComponent<Button>());
                     }
                 }
             } else {
@@ -210,16 +210,16 @@ public class Bodypart : MonoBehaviour {
                 }
 
                 if (txt != null)
-                    int.TryParse(txt.text, out a);
+                    int.TryParse(txt.text, out typeCount);
 
-                for (int i = 0; i < a; i++) {
-                    GameObject x = Instantiate(numberPrefab);
+                for (int i = 0; i < typeCount; i++) {
+                    GameObject typeButton = Instantiate(numberPrefab);
 
-                    x.GetComponent<TypeChooser>().SetData(this, i + 1, details.bodyPartName, null);
+                    typeButton.GetComponent<TypeChooser>().SetData(this, i + 1, details.bodyPartName, null);
 
-                    x.transform.SetParent(typesContainer.transform, false);
+                    typeButton.transform.SetParent(typesContainer.transform, false);
 
-                    typesButtons.Add(x.GetComponent<Button>());
+                    typesButtons.Add(typeButton.GetComponent<Button>());
                 }
             }
 
@@ -231,41 +231,41 @@ public class Bodypart : MonoBehaviour {
 
             settingsTypes_2.gameObject.SetActive(details.settingsTypes_2);
 
-            int a = 0;
+            int typeCount = 0;
             if (details.imageType_2) {
                 txt = Resources.Load("Parts/Patterns/" + details.bodyPartName + "/#NumberOfIcons") as TextAsset;
 
                 if (txt != null)
-                    int.TryParse(txt.text, out a);
+                    int.TryParse(txt.text, out typeCount);
 
-                for (int i = 0; i < a; i++) {
+                for (int i = 0; i < typeCount; i++) {
                     tex = Resources.Load("Parts/Patterns/" + details.bodyPartName + "/" + (i + 1) + "i") as Texture;
 
                     if (tex != null) {
-                        GameObject x = Instantiate(imagePrefab);
+                        GameObject typeButton = Instantiate(imagePrefab);
 
-                        x.GetComponent<TypeChooser>().SetData(this, i + 1, details.bodyPartName, tex);
-                        x.GetComponent<TypeChooser>().SetType(false);
-                        x.transform.SetParent(typesContainer_2.transform, false);
+                        typeButton.GetComponent<TypeChooser>().SetData(this, i + 1, details.bodyPartName, tex);
+                        typeButton.GetComponent<TypeChooser>().SetType(false);
+                        typeButton.transform.SetParent(typesContainer_2.transform, false);
 
-                        typesButtons_2.Add(x.GetComponent<Button>());
+                        typesButtons_2.Add(typeButton.GetComponent<Button>());
                     }
                 }
             } else {
                 txt = Resources.Load("Parts/Patterns/" + details.bodyPartName + "/#NumberOfPatterns") as TextAsset;
 
                 if (txt != null)
-                    int.TryParse(txt.text, out a);
+                    int.TryParse(txt.text, out typeCount);
 
-                for (int i = 0; i < a; i++) {
-                    GameObject x = Instantiate(numberPrefab);
+                for (int i = 0; i < typeCount; i++) {
+                    GameObject typeButton = Instantiate(numberPrefab);
 
-                    x.GetComponent<TypeChooser>().SetData(this, i + 1, details.bodyPartName, null);
-                    x.GetComponent<TypeChooser>().SetType(false);
+                    typeButton.GetComponent<TypeChooser>().SetData(this, i + 1, details.bodyPartName, null);
+                    typeButton.GetComponent<TypeChooser>().SetType(false);
 
-                    x.transform.SetParent(typesContainer_2.transform, false);
+                    typeButton.transform.SetParent(typesContainer_2.transform, false);
 
-                    typesButtons_2.Add(x.GetComponent<Button>());
+                    typesButtons_2.Add(typeButton.GetComponent<Button>());
                 }
             }
 
@@ -418,26 +418,26 @@ public class Bodypart : MonoBehaviour {
 
 
     private void CheckForColorButtons() {
-        int v = -1;
+        int colorCount = -1;
 
         if (details.bodyPartName.Equals("DESIGN")) {
             if (phase.Equals(GameManager.PHASE.JERSEY))
-                v = GameManager.instance.JerseyPatternColors[oldType];
+                colorCount = GameManager.instance.JerseyPatternColors[oldType];
 
             if (phase.Equals(GameManager.PHASE.SHORTS))
-                v = GameManager.instance.ShortsPatternColors[oldType];
+                colorCount = GameManager.instance.ShortsPatternColors[oldType];
         }
 
         if (details.bodyPartName.Equals("NECK")) {
-            v = GameManager.instance.NeckPatternColors[oldType_2];
+            colorCount = GameManager.instance.NeckPatternColors[oldType_2];
         }
 
         if (details.bodyPartName.Equals("SHOULDER")) {
-            v = GameManager.instance.NeckPatternColors[oldType];
+            colorCount = GameManager.instance.NeckPatternColors[oldType];
         }
 
 
-        switch (v) {
+        switch (colorCount) {
             case 1:
                 color_2.gameObject.SetActive(false);
                 color_3.gameObject.SetActive(false);
