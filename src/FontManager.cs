@@ -8,7 +8,7 @@ public class FontManager : MonoBehaviour
     MeshRenderer mr;
     TypogenicFont tf;
     Material m;
-    TMP_FontAsset f;
+    TMP_FontAsset font;
     Color c;
 
     public static bool outline = true;
@@ -20,13 +20,13 @@ public class FontManager : MonoBehaviour
         instance = this;
     }
 
-    public void ChangeFont(GameObject gm, float outlineWidth, int number = 0)
+    public void ChangeFont(GameObject textObject, float outlineWidth, int textKind = 0)
     {
         bool isOutlined = true;
 
         string path = string.Empty;
 
-        switch (number)
+        switch (textKind)
         {
             case 0:
                 isOutlined = outlineName;
@@ -42,12 +42,12 @@ public class FontManager : MonoBehaviour
                 break;
         }
 
-        f = Resources.Load<TMP_FontAsset>("Fonts/" + path + "SDF");
-        Color clr = gm.GetComponent<TextMeshProUGUI>().fontMaterial.GetColor("_OutlineColor");
+        font = Resources.Load<TMP_FontAsset>("Fonts/" + path + "SDF");
+        Color outlineColor = textObject.GetComponent<TextMeshProUGUI>().fontMaterial.GetColor("_OutlineColor");
 
-        gm.GetComponent<TextMeshProUGUI>().font = null;
-        gm.GetComponent<TextMeshProUGUI>().font = f;
-        gm.GetComponent<TextMeshProUGUI>().fontMaterial.SetFloat("_OutlineWidth", isOutlined ? outlineWidth : 0);
-        gm.GetComponent<TextMeshProUGUI>().fontMaterial.SetColor("_OutlineColor", clr);
+        textObject.GetComponent<TextMeshProUGUI>().font = null;
+        textObject.GetComponent<TextMeshProUGUI>().font = font;
+        textObject.GetComponent<TextMeshProUGUI>().fontMaterial.SetFloat("_OutlineWidth", isOutlined ? outlineWidth : 0);
+        textObject.GetComponent<TextMeshProUGUI>().fontMaterial.SetColor("_OutlineColor", outlineColor);
     }
 }
