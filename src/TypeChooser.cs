@@ -33,11 +33,11 @@ public class TypeChooser : MonoBehaviour
 
     }
 
-    public void SetLayerData(LayerEdit bp, int i, string s)
+    public void SetLayerData(LayerEdit layerEdit, int i, string s)
     {
         partName = s;
         index = i;
-        le = bp;
+        le = layerEdit;
 
         number.text = i.ToString();
     }
