@@ -44,10 +44,10 @@ public class TeamNameController : MonoBehaviour {
         // Reverses Load's naming: "3SDF" splits on 'S' into "3" and "DF", giving index 3 - 1 = 2.
         // A font whose name does not start with a number before its first 'S' makes int.Parse
         // throw.
-        var fontrrr = teamName.font.name.Split('S');
+        var fontNameParts = teamName.font.name.Split('S');
         // Colours are stored as RGBA hex without '#', which Load adds back before parsing.
         GameDetails.instance.TeamNameColor = new string[] { ColorUtility.ToHtmlStringRGBA(teamName.color), ColorUtility.ToHtmlStringRGBA(teamName.fontMaterial.GetColor("_OutlineColor")) };
-        GameDetails.instance.TeamNameFont = int.Parse(fontrrr[0]) - 1;
+        GameDetails.instance.TeamNameFont = int.Parse(fontNameParts[0]) - 1;
         GameDetails.instance.TeamNameOutline = outline.isOn;
     }
 
