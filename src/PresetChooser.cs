@@ -4,11 +4,11 @@ using UnityEngine.UI;
 public class PresetChooser : MonoBehaviour {
     public Text homeAway;
     int index;
-    string pName, tmp;
+    string presetName, numberText;
     void Start () {
-		tmp = transform.Find ("Content").Find ("No").Find ("Text").GetComponent<Text>().text;
-		int.TryParse (tmp, out index);
-		pName = transform.Find ("Content").Find ("Name").GetComponent<Text>().text;
+		numberText = transform.Find ("Content").Find ("No").Find ("Text").GetComponent<Text>().text;
+		int.TryParse (numberText, out index);
+		presetName = transform.Find ("Content").Find ("Name").GetComponent<Text>().text;
 	}
     public void SetHomeAway(string t)
     {
@@ -29,14 +29,14 @@ public class PresetChooser : MonoBehaviour {
     }
 
     public void Selected(){
-		tmp = transform.Find ("Content").Find ("No").Find ("Text").GetComponent<Text> ().text;
-		int.TryParse (tmp, out index);
-		PresetsLoader.instance.ChoosePreset (index, pName, false);
+		numberText = transform.Find ("Content").Find ("No").Find ("Text").GetComponent<Text> ().text;
+		int.TryParse (numberText, out index);
+		PresetsLoader.instance.ChoosePreset (index, presetName, false);
 	}
 
 	public void SelectedPremium(){
-		tmp = transform.Find ("Content").Find ("No").Find ("Text").GetComponent<Text> ().text;
-		int.TryParse (tmp, out index);
-		PresetsLoader.instance.ChoosePreset (index, pName, true);
+		numberText = transform.Find ("Content").Find ("No").Find ("Text").GetComponent<Text> ().text;
+		int.TryParse (numberText, out index);
+		PresetsLoader.instance.ChoosePreset (index, presetName, true);
 	}
 }
