@@ -28,7 +28,7 @@ public class PresetsLoader : MonoBehaviour
     private List<Button> presetButtonsPremium;
     private int oldPresetIndex = -1;
     private int oldPresetIndexPremium = -1;
-    private GameObject temp;
+    private GameObject presetItem;
     private string tempName;
     public int price;
     private bool upClicked;
@@ -113,12 +113,12 @@ public class PresetsLoader : MonoBehaviour
                 {
                     presetsHolder.transform.GetChild(i).gameObject.SetActive(true);
                 }
-                temp = presetsHolder.transform.GetChild(i).gameObject;
+                presetItem = presetsHolder.transform.GetChild(i).gameObject;
             }
             else
             {
-                temp = Instantiate(presetPrefab) as GameObject;
-                temp.transform.SetParent(presetsHolder.transform, false);
+                presetItem = Instantiate(presetPrefab);
+                presetItem.transform.SetParent(presetsHolder.transform, false);
             }
 
             if (!DataFetcher.GuestMode)
@@ -126,21 +126,21 @@ public class PresetsLoader : MonoBehaviour
                 switch (GameManager.instance.dataManager.GetJerseysResult.GetJerseysResult.OwnedJerseys[i].JerseyType)
                 {
                     case 0:
-                        temp.GetComponent<PresetChooser>().SetHomeAway(string.Empty);
+                        presetItem.GetComponent<PresetChooser>().SetHomeAway(string.Empty);
                         break;
-                    case 1:
-                        temp.GetComponent<PresetChooser>().SetHomeAway("H");
+                    case (int)JerseyType.HomeJersey:
+                        presetItem.GetComponent<PresetChooser>().SetHomeAway("H");
                         homeJerseyIndex = i;
                         break;
-                    case 2:
-                        temp.GetComponent<PresetChooser>().SetHomeAway("A");
+                    case (int)JerseyType.AwayJersey:
+                        presetItem.GetComponent<PresetChooser>().SetHomeAway("A");
                         awayJerseyIndex = i;
                         break;
                 }
             }
-            temp.transform.Find("Content").Find("No").Find("Text").GetComponent<Text>().text = StringForNumber(i);
-            temp.transform.Find("Content").Find("Thumb").GetComponent<RawImage>().texture = (Texture)GameManager.instance.dataManager.savedJerseys[i].savedJersey;
-            presetButtons.Add(temp.GetComponent<Button>());
+            presetItem.transform.Find("Content").Find("No").Find("Text").GetComponent<Text>().text = StringForNumber(i);
+            presetItem.transform.Find("Content").Find("Thumb").GetComponent<RawImage>().texture = GameManager.instance.dataManager.savedJerseys[i].savedJersey;
+            presetButtons.Add(presetItem.GetComponent<Button>());
             if(selectBoughtJersey!=string.Empty)
             {
                 if(GameManager.instance.dataManager.GetJerseysResult.GetJerseysResult.OwnedJerseys[i].Uid == selectBoughtJersey)
@@ -162,17 +162,17 @@ public class PresetsLoader : MonoBehaviour
 
                 if (presetsHolderPremium.transform.childCount > i + 1)
                 {
-                    temp = presetsHolderPremium.transform.GetChild(i+1).gameObject;
+                    presetItem = presetsHolderPremium.transform.GetChild(i+1).gameObject;
                 }
                 else
                 {
-                    temp = Instantiate(presetPrefabPremium) as GameObject;
-                    temp.transform.SetParent(presetsHolderPremium.transform, false);
+                    presetItem = Instantiate(presetPrefabPremium);
+                    presetItem.transform.SetParent(presetsHolderPremium.transform, false);
                 }
 
-                temp.transform.Find("Content").Find("No").Find("Text").GetComponent<Text>().text = StringForNumber(i);
-                temp.transform.Find("Content").Find("Thumb").GetComponent<RawImage>().texture = (Texture)GameManager.instance.dataManager.savedPremiums[i].storeJersey;
-                presetButtonsPremium.Add(temp.GetComponent<Button>());
+                presetItem.transform.Find("Content").Find("No").Find("Text").GetComponent<Text>().text = StringForNumber(i);
+                presetItem.transform.Find("Content").Find("Thumb").GetComponent<RawImage>().texture = GameManager.instance.dataManager.savedPremiums[i].storeJersey;
+                presetButtonsPremium.Add(presetItem.GetComponent<Button>());
 
                 yield return new WaitForEndOfFrame();
             }
@@ -190,7 +190,7 @@ public class PresetsLoader : MonoBehaviour
 
     public bool IsPopulated()
     {
-        return presetsHolder.transform.childCount > 0 ? true : false;
+        return presetsHolder.transform.childCount > 0;
     }
 
     private string StringForNumber(int number)
@@ -456,11 +456,11 @@ public class PresetsLoader : MonoBehaviour
         SetHomeAwayButtons(index);
     }
 
-    public void EnableHAButtons(bool tt)
+    public void EnableHAButtons(bool enable)
     {
-        homeButton.gameObject.SetActive(tt);
-        awayButton.gameObject.SetActive(tt);
-        buyButton.gameObject.SetActive(!tt);
+        homeButton.gameObject.SetActive(enable);
+        awayButton.gameObject.SetActive(enable);
+        buyButton.gameObject.SetActive(!enable);
     }
 
     public void SetHomeAwayButtons(int index)
