@@ -65,9 +65,7 @@ public class AnimationManager : MonoBehaviour
 
     public void ExitPopupOpenClose()
     {
-        var b = popUpAnimatorExit.GetBool("isOpen");
-
-        if (b)
+        if (popUpAnimatorExit.GetBool("isOpen"))
         {
             popUpAnimatorExit.SetBool("isOpen", false);
         }
@@ -79,9 +77,7 @@ public class AnimationManager : MonoBehaviour
 
     public void UploadPopupOpenClose()
     {
-        var b = popUpAnimatorUpload.GetBool("isOpen");
-
-        if (b)
+        if (popUpAnimatorUpload.GetBool("isOpen"))
         {
             popUpAnimatorUpload.SetBool("isOpen", false);
         }
@@ -93,9 +89,7 @@ public class AnimationManager : MonoBehaviour
 
     public void TokenPopupOpenClose()
     {
-        var b = popUpAnimatorToken.GetBool("isOpen");
-
-        if(b)
+        if (popUpAnimatorToken.GetBool("isOpen"))
         {
             popUpAnimatorToken.SetBool("isOpen", false);
         }
@@ -107,9 +101,7 @@ public class AnimationManager : MonoBehaviour
 
     public void LayerPopupOpenClose()
     {
-        var b = popUpAnimatorLayerOptions.GetBool("isOpen");
-
-        if (b)
+        if (popUpAnimatorLayerOptions.GetBool("isOpen"))
         {
             popUpAnimatorLayerOptions.SetBool("isOpen", false);
         }
@@ -121,9 +113,7 @@ public class AnimationManager : MonoBehaviour
 
     public void TextInputPopupOpenClose()
     {
-        var b = popUpAnimatorTextInput.GetBool("isOpen");
-
-        if (b)
+        if (popUpAnimatorTextInput.GetBool("isOpen"))
         {
             popUpAnimatorTextInput.SetBool("isOpen", false);
         }
