@@ -2,11 +2,9 @@ using UnityEngine;
 
 public class CameraAnimationEnd : MonoBehaviour
 {
-    Animator anim;
     public void AnimationEnd()
     {
         EventsManager.ExecOnLoadingAnimationEnd();
-        anim = GetComponent<Animator>();
-        Destroy(anim);
+        Destroy(GetComponent<Animator>());
     }
 }
