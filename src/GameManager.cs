@@ -290,9 +290,9 @@ public class GameManager : MonoBehaviour
         back = false;
         if (gamePhase.Equals(PHASE.PREVIEW))
             currentBodypart = -1;
-        int num = (gamePhase.Equals(PHASE.PREVIEW) ? 0 : (int)gamePhase);
-        num++;
-        gamePhase = (PHASE)num;
+        int phase = (gamePhase.Equals(PHASE.PREVIEW) ? 0 : (int)gamePhase);
+        phase++;
+        gamePhase = (PHASE)phase;
         uiManager.LoadAndShow();
     }
 
@@ -341,9 +341,9 @@ public class GameManager : MonoBehaviour
     void GoToPreviousPhase()
     {
         back = true;
-        int num = (int)gamePhase;
-        num--;
-        gamePhase = (PHASE)num;
+        int phase = (int)gamePhase;
+        phase--;
+        gamePhase = (PHASE)phase;
         uiManager.LoadAndShow();
     }
 
