@@ -9,7 +9,7 @@ public class IconMover : MonoBehaviour
 {
     public bool movable;
     public float speed, maxScale, minScale;
-    RawImage ri; TextMeshProUGUI t; WarpTextExample tc;
+    RawImage rawImage; TextMeshProUGUI text; WarpTextExample warpText;
     bool waiting;
     ColorStateBodypart csbText, csbOutline;
     [HideInInspector]public Color def = Color.white;
@@ -36,14 +36,14 @@ public class IconMover : MonoBehaviour
 
         if (transform.childCount > 0)
         {
-            ri = transform.GetChild(0).GetComponent<RawImage>();
-            t = transform.GetChild(0).GetComponent<TextMeshProUGUI>();
-            tc = transform.GetChild(0).GetComponent<WarpTextExample>();
+            rawImage = transform.GetChild(0).GetComponent<RawImage>();
+            text = transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+            warpText = transform.GetChild(0).GetComponent<WarpTextExample>();
         }
 
-        if (t != null)
+        if (text != null)
         {
-            def = t.color;
+            def = text.color;
         }
     }
 
@@ -219,13 +219,13 @@ public class IconMover : MonoBehaviour
 
     void ResetColors()
     {
-        if (ri != null)
+        if (rawImage != null)
         {
-            ri.color = Color.white;
+            rawImage.color = Color.white;
         }
-        if (t != null)
+        if (text != null)
         {
-            t.color = def;
+            text.color = def;
         }
     }
 
@@ -234,20 +234,20 @@ public class IconMover : MonoBehaviour
         bool one = true, two = false;
         while (waiting)
         {
-            if (ri != null)
+            if (rawImage != null)
             {
-                if (ri.color != Color.red && one)
+                if (rawImage.color != Color.red && one)
                 {
-                    ri.color = Color.Lerp(ri.color, Color.red, 0.5f);
+                    rawImage.color = Color.Lerp(rawImage.color, Color.red, 0.5f);
                 }
                 else
                 {
                     one = false;
                     two = true;
                 }
-                if (ri.color != Color.white && two)
+                if (rawImage.color != Color.white && two)
                 {
-                    ri.color = Color.Lerp(ri.color, Color.white, 0.5f);
+                    rawImage.color = Color.Lerp(rawImage.color, Color.white, 0.5f);
                 }
                 else
                 {
@@ -256,20 +256,20 @@ public class IconMover : MonoBehaviour
                 }
             }
 
-            if (t != null)
+            if (text != null)
             {
-                if (t.color != Color.red && one)
+                if (text.color != Color.red && one)
                 {
-                    t.color = Color.Lerp(t.color, Color.red, 0.5f);
+                    text.color = Color.Lerp(text.color, Color.red, 0.5f);
                 }
                 else
                 {
                     one = false;
                     two = true;
                 }
-                if (t.color != Color.white && two)
+                if (text.color != Color.white && two)
                 {
-                    t.color = Color.Lerp(t.color, Color.white, 0.5f);
+                    text.color = Color.Lerp(text.color, Color.white, 0.5f);
                 }
                 else
                 {
@@ -292,19 +292,19 @@ public class IconMover : MonoBehaviour
                 waiting = false;
                 ResetColors();
             }
-            if (t != null)
+            if (text != null)
             {
 
                 if (LayerEdit.instance.colorPressed == 1)
                 {
                     csbText = new ColorStateBodypart(ColorSlider.csb);
-                    t.color = ColorManager.instance.layerText;
-                    def = t.color;
+                    text.color = ColorManager.instance.layerText;
+                    def = text.color;
                 }
                 else
                 {
                     csbOutline = new ColorStateBodypart(ColorSlider.csb);
-                    t.GetComponent<TextMeshProUGUI>().fontMaterial.SetColor("_OutlineColor", ColorManager.instance.layerOutlineText);
+                    text.GetComponent<TextMeshProUGUI>().fontMaterial.SetColor("_OutlineColor", ColorManager.instance.layerOutlineText);
                     EventsManager.ExecOnLayerFontChange();
                 }
             }
@@ -321,10 +321,10 @@ public class IconMover : MonoBehaviour
                 waiting = false;
                 ResetColors();
             }
-            if (t != null)
+            if (text != null)
             {
                 FontManager.outlineLayer = outline;
-                FontManager.instance.ChangeFont(t.gameObject, outlineWidth, 2);
+                FontManager.instance.ChangeFont(text.gameObject, outlineWidth, 2);
             }
         }
     }
@@ -339,13 +339,13 @@ public class IconMover : MonoBehaviour
                 waiting = false;
                 ResetColors();
             }
-            if (t != null)
+            if (text != null)
             {
                 outline = LayerEdit.outlineLayer;
 
                 FontManager.outlineLayer = outline;
 
-                FontManager.instance.ChangeFont(t.gameObject, outlineWidth, 2);
+                FontManager.instance.ChangeFont(text.gameObject, outlineWidth, 2);
             }
         }
     }
@@ -360,9 +360,9 @@ public class IconMover : MonoBehaviour
                 waiting = false;
                 ResetColors();
             }
-            if (tc != null)
+            if (warpText != null)
             {
-                tc.CurveScale = LayerEdit.instance.curve.value;
+                warpText.CurveScale = LayerEdit.instance.curve.value;
             }
         }
     }
