@@ -196,28 +196,28 @@ public class Layer : MonoBehaviour
     {
         if (movable)
         {
-            int maxDistancePosFront = FindMaxDistance(frontLayer, frontCenter);
-            if(maxDistancePosFront != -1)
+            int maxDistancePos = FindMaxDistance(frontLayer, frontCenter);
+            if(maxDistancePos != -1)
             {
-                if (frontLayer[maxDistancePosFront].transform.localPosition.x < backCenter.x)
+                if (frontLayer[maxDistancePos].transform.localPosition.x < backCenter.x)
                 {
-                    frontLayer[maxDistancePosFront].transform.localPosition = new Vector3(frontLayer[maxDistancePosFront].transform.localPosition.x + offsetUVx*6, frontLayer[maxDistancePosFront].transform.localPosition.y, 0);
+                    frontLayer[maxDistancePos].transform.localPosition = new Vector3(frontLayer[maxDistancePos].transform.localPosition.x + offsetUVx*6, frontLayer[maxDistancePos].transform.localPosition.y, 0);
                 }
                 else
                 {
-                    frontLayer[maxDistancePosFront].transform.localPosition = new Vector3(frontLayer[maxDistancePosFront].transform.localPosition.x - offsetUVx*6, frontLayer[maxDistancePosFront].transform.localPosition.y, 0);
+                    frontLayer[maxDistancePos].transform.localPosition = new Vector3(frontLayer[maxDistancePos].transform.localPosition.x - offsetUVx*6, frontLayer[maxDistancePos].transform.localPosition.y, 0);
                 }
             }
-            maxDistancePosFront = FindMaxDistance(backLayer, backCenter);
-            if(maxDistancePosFront != -1)
+            maxDistancePos = FindMaxDistance(backLayer, backCenter);
+            if(maxDistancePos != -1)
             {
-                if (backLayer[maxDistancePosFront].transform.localPosition.x < frontCenter.x)
+                if (backLayer[maxDistancePos].transform.localPosition.x < frontCenter.x)
                 {
-                    backLayer[maxDistancePosFront].transform.localPosition = new Vector3(backLayer[maxDistancePosFront].transform.localPosition.x + offsetUVx*6, backLayer[maxDistancePosFront].transform.localPosition.y, 0);
+                    backLayer[maxDistancePos].transform.localPosition = new Vector3(backLayer[maxDistancePos].transform.localPosition.x + offsetUVx*6, backLayer[maxDistancePos].transform.localPosition.y, 0);
                 }
                 else
                 {
-                    backLayer[maxDistancePosFront].transform.localPosition = new Vector3(backLayer[maxDistancePosFront].transform.localPosition.x - offsetUVx*6, backLayer[maxDistancePosFront].transform.localPosition.y, 0);
+                    backLayer[maxDistancePos].transform.localPosition = new Vector3(backLayer[maxDistancePos].transform.localPosition.x - offsetUVx*6, backLayer[maxDistancePos].transform.localPosition.y, 0);
                 }
             }
         }
@@ -359,18 +359,18 @@ public class Layer : MonoBehaviour
         {
             mesh = DesignManager.instance.bbc.GetShortsMesh();
         }
-        int maxDistancePosFront = FindMinDistance(frontLayer, frontCenter);
-        int maxDistancePosBack = FindMinDistance(backLayer, backCenter);
-        float maxDistanceFront = Vector2.Distance(frontLayer[maxDistancePosFront].transform.localPosition, frontCenter);
-        float maxDistanceBack = Vector2.Distance(backLayer[maxDistancePosBack].transform.localPosition, backCenter);
+        int minDistancePosFront = FindMinDistance(frontLayer, frontCenter);
+        int minDistancePosBack = FindMinDistance(backLayer, backCenter);
+        float distanceFront = Vector2.Distance(frontLayer[minDistancePosFront].transform.localPosition, frontCenter);
+        float distanceBack = Vector2.Distance(backLayer[minDistancePosBack].transform.localPosition, backCenter);
         int[] normalIndex = new int[2];
-        if (maxDistanceFront < maxDistanceBack)
+        if (distanceFront < distanceBack)
         {
-            normalIndex[0] = FindUVIndex(frontLayer[maxDistancePosFront].transform.localPosition);
+            normalIndex[0] = FindUVIndex(frontLayer[minDistancePosFront].transform.localPosition);
         }
         else
         {
-            normalIndex[0] = FindUVIndex(backLayer[maxDistancePosBack].transform.localPosition);
+            normalIndex[0] = FindUVIndex(backLayer[minDistancePosBack].transform.localPosition);
         }
 
         if(normalIndex.Length != 0)
@@ -414,15 +414,14 @@ public class Layer : MonoBehaviour
     }
     public int NearestVertexTo(Vector3 point, Mesh m, int index = -1)
     {
-        float minDistanceSqr = Mathf.Infinity;
+        float minDistance = Mathf.Infinity;
         int nearestVertex = -1;
         for (int i = 0; i < m.uv.Length; i++)
         {
-            var diff = Vector3.Distance(point, m.uv[i]);
-            float distSqr = diff ;
-            if (distSqr < minDistanceSqr && index != i)
+            float distance = Vector3.Distance(point, m.uv[i]);
+            if (distance < minDistance && index != i)
             {
-                minDistanceSqr = distSqr;
+                minDistance = distance;
                 nearestVertex = i;
             }
         }

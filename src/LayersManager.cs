@@ -278,17 +278,17 @@ public class LayersManager : MonoBehaviour
 
     public int NearestVertexTo(Vector3 point, int index = -1)
     {
-        float minDistanceSqr = Mathf.Infinity;
+        float minDistance = Mathf.Infinity;
 
         int nearestVertexIndex = -1;
 
         for (int i = 0; i < vertices.Length; i++)
         {
-            float distSqr = Vector3.Distance(point, vertices[i]);
+            float distance = Vector3.Distance(point, vertices[i]);
 
-            if (distSqr < minDistanceSqr && index != i)
+            if (distance < minDistance && index != i)
             {
-                minDistanceSqr = distSqr;
+                minDistance = distance;
                 nearestVertexIndex = i;
             }
         }
