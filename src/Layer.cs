@@ -132,7 +132,7 @@ public class Layer : MonoBehaviour
                     LayerEdit.instance.color2.color = layerMovers[0].gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>().fontMaterial.GetColor("_OutlineColor");
                     LayerEdit.instance.curve.value = layerMovers[0].gameObject.GetComponentInChildren<TMPro.Examples.WarpTextExample>().CurveScale;
                     LayerEdit.instance.moverForColor = layerMovers[0];
-                    LayerEdit.instance.ChooseType(int.Parse((layerMovers[0].gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>().fontMaterial.name.Split('S')[0].ToString())) - 1);
+                    LayerEdit.instance.ChooseType(int.Parse(layerMovers[0].gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>().fontMaterial.name.Split('S')[0]) - 1);
                 }
                 ToolsManager.instance.ToggleTools(true);
             }
@@ -405,12 +405,7 @@ public class Layer : MonoBehaviour
 
     private int FindUVIndex(Vector3 v3)
     {
-        int index = 0;
-
-        index = NearestVertexTo(v3, mesh.sharedMesh);
-
-        return index;
-
+        return NearestVertexTo(v3, mesh.sharedMesh);
     }
     public int NearestVertexTo(Vector3 point, Mesh m, int index = -1)
     {

@@ -136,9 +136,6 @@ public class LayersManager : MonoBehaviour
 
         foundIndex = new List<int>();
 
-        List<int> placesIndex = new List<int>();
-
-
         mesh = model.transform.GetComponent<SkinnedMeshRenderer>();
 
         foreach (Transform placeChild in placements)
@@ -180,9 +177,7 @@ public class LayersManager : MonoBehaviour
             }
         }
 
-        Vector3[] tmpVertices = new Vector3[foundIndex.Count];
-        tmpVertices = VertexFromIndex(foundIndex);
-        vertices = tmpVertices;
+        vertices = VertexFromIndex(foundIndex);
 
         FindUVForCorner(lowerLeft);
         FindUVForCorner(lowerRight);
@@ -241,10 +236,9 @@ public class LayersManager : MonoBehaviour
 
     void FindUVForCorner(Vector3 v3)
     {
-        int first = 0;
         List<int> corners = new List<int>();
 
-        first = NearestVertexTo(v3);
+        int first = NearestVertexTo(v3);
         if (first != -1)
         {
             corners.Add(foundIndex[first]);
