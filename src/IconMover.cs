@@ -304,7 +304,7 @@ public class IconMover : MonoBehaviour
                 else
                 {
                     csbOutline = new ColorStateBodypart(ColorSlider.csb);
-                    text.GetComponent<TextMeshProUGUI>().fontMaterial.SetColor("_OutlineColor", ColorManager.instance.layerOutlineText);
+                    text.fontMaterial.SetColor("_OutlineColor", ColorManager.instance.layerOutlineText);
                     EventsManager.ExecOnLayerFontChange();
                 }
             }

@@ -20,7 +20,7 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
     {
 		var rt = (RectTransform)transform;
 		var localPos = Vector2.zero;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out localPos);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, sp, eventCamera, out localPos);
 		var normalizedPos = new Vector2((localPos.x+rt.pivot.x*rt.rect.width)/rt.rect.width,
 			(localPos.y+rt.pivot.y*rt.rect.height)/rt.rect.height);
 		var rect = _sprite.textureRect;
