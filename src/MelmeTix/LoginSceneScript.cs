@@ -72,7 +72,7 @@ namespace MelmeTix
             if (FB.IsLoggedIn)
             {
                 ShowWait();
-                AccessToken AccessToken = AccessToken.CurrentAccessToken;
+                AccessToken accessToken = AccessToken.CurrentAccessToken;
 
                 userId = result.ResultDictionary["user_id"].ToString();
 
@@ -120,12 +120,12 @@ namespace MelmeTix
                 return;
             }
 
-            string u = emailField.text;
-            string p = passwordField.text;
+            string email = emailField.text;
+            string password = passwordField.text;
 
             if (remeberMe)
             {
-                PlayerPrefs.SetString("email", u);
+                PlayerPrefs.SetString("email", email);
                 PlayerPrefs.Save();
             }
             else
@@ -134,11 +134,11 @@ namespace MelmeTix
                 PlayerPrefs.Save();
             }
 
-            if (DataFetcher.CheckEmail(u))
+            if (DataFetcher.CheckEmail(email))
             {
                 ShowWait();
                 loginInProgress = true;
-                DataFetcher.Instance.Login(u, p, remeberMe, LoginFinished);
+                DataFetcher.Instance.Login(email, password, remeberMe, LoginFinished);
             }
             else
             {
