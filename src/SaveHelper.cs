@@ -10,7 +10,7 @@ public class SaveHelper : MonoBehaviour
     public GameObject jerseyNumber, jerseyName, jerseyLoadedTexture, shortsLoadedTexture, neckLoadedTexture, shoulderLoadedTexture;
 
     public string registerLink = "https://teamsite.example/Landing/Register";
-    Texture2D j, s, n, sh;
+    Texture2D loadedJersey, loadedShorts, loadedNeck, loadedShoulder;
 
     private void Awake()
     {
@@ -19,10 +19,10 @@ public class SaveHelper : MonoBehaviour
 
     void Start()
     {
-         j = new Texture2D(2, 2, TextureFormat.RGB24, false);
-         s = new Texture2D(2, 2, TextureFormat.RGB24, false);
-         n = new Texture2D(2, 2, TextureFormat.RGB24, false);
-         sh = new Texture2D(2, 2, TextureFormat.RGB24, false);
+         loadedJersey = new Texture2D(2, 2, TextureFormat.RGB24, false);
+         loadedShorts = new Texture2D(2, 2, TextureFormat.RGB24, false);
+         loadedNeck = new Texture2D(2, 2, TextureFormat.RGB24, false);
+         loadedShoulder = new Texture2D(2, 2, TextureFormat.RGB24, false);
 
         EventsManager.OnSaveData += Save;
         EventsManager.OnLoadData += Load;
@@ -126,15 +126,15 @@ public class SaveHelper : MonoBehaviour
 
     void Load()
     {
-        j.LoadImage(GameDetails.instance.JerseyTexture);
-        jerseyLoadedTexture.GetComponent<RawImage>().texture = j;
+        loadedJersey.LoadImage(GameDetails.instance.JerseyTexture);
+        jerseyLoadedTexture.GetComponent<RawImage>().texture = loadedJersey;
 
-        s.LoadImage(GameDetails.instance.ShortsTexture);
-        shortsLoadedTexture.GetComponent<RawImage>().texture = s;
-        n.LoadImage(GameDetails.instance.NeckTexture);
-        neckLoadedTexture.GetComponent<RawImage>().texture = n;
-        sh.LoadImage(GameDetails.instance.ShoulderTexture);
-        shoulderLoadedTexture.GetComponent<RawImage>().texture = sh;
+        loadedShorts.LoadImage(GameDetails.instance.ShortsTexture);
+        shortsLoadedTexture.GetComponent<RawImage>().texture = loadedShorts;
+        loadedNeck.LoadImage(GameDetails.instance.NeckTexture);
+        neckLoadedTexture.GetComponent<RawImage>().texture = loadedNeck;
+        loadedShoulder.LoadImage(GameDetails.instance.ShoulderTexture);
+        shoulderLoadedTexture.GetComponent<RawImage>().texture = loadedShoulder;
 
         LoadedTextures(true);
     }
