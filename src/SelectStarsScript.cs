@@ -75,10 +75,10 @@ public class SelectStarsScript : MonoBehaviour, IPointerEnterHandler, IPointerEx
         while (currentValueBar != valueToReach)
         {
             currentValueBar = Mathf.MoveTowards(currentValueBar, valueToReach, Time.deltaTime * 5f);
-            int cC = Mathf.Clamp((int)currentValueBar, 0, 4);
-            Image image = transform.GetChild(cC).Image();
+            int starIndex = Mathf.Clamp((int)currentValueBar, 0, 4);
+            Image image = transform.GetChild(starIndex).Image();
 
-            image.fillAmount = currentValueBar - cC;
+            image.fillAmount = currentValueBar - starIndex;
             yield return null;
         }
         yield return null;
