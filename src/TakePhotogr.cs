@@ -38,9 +38,9 @@ public class TakePhotogr : MonoBehaviour
 
     public IEnumerator Take2APhoto(Camera _activeCam, Camera _uiCam)
     {
-        Photography temp = new Photography(photoWidth, photoHeight, _activeCam, _uiCam);
+        Photography photography = new Photography(photoWidth, photoHeight, _activeCam, _uiCam);
 
-        IEnumerator photoSteps = temp.TakePhoto();
+        IEnumerator photoSteps = photography.TakePhoto();
         // Stepping the inner enumerator by hand and yielding each Current lets Unity wait the
         // frames TakePhoto asks for, so allPixels is read only after the whole capture and save
         // have run.
@@ -49,17 +49,17 @@ public class TakePhotogr : MonoBehaviour
             yield return photoSteps.Current;
         }
 
-        // A separate texture is built from the copied pixel array because temp.actualPhoto is
+        // A separate texture is built from the copied pixel array because photography.actualPhoto is
         // destroyed just below.
         Destroy(photoFromCoroutine);
         photoFromCoroutine = new Texture2D(photoWidth, photoHeight);
-        photoFromCoroutine.SetPixels32(temp.allPixels);
+        photoFromCoroutine.SetPixels32(photography.allPixels);
         photoFromCoroutine.Apply();
         if (rawPhotograph != null)
         {
             rawPhotograph.texture = photoFromCoroutine;
         }
-        Destroy(temp.actualPhoto);
+        Destroy(photography.actualPhoto);
 
     }
 
