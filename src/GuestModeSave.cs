@@ -153,12 +153,12 @@ public class GuestModeSave : MonoBehaviour {
 
 		// Both arrays share photoWidth×photoHeight, so an index is the same pixel in each. For
 		// example, UI alpha 128 gives t≈0.5, an even mix of UI and scene.
-		for (int a = 0; a < allPixels2.Length; a++)
+		for (int i = 0; i < allPixels2.Length; i++)
 		{
-			if (allPixels2[a].a != 0)
-				allPixels[a] = Color.Lerp(allPixels[a], allPixels2[a], allPixels2[a].a / 255f);
+			if (allPixels2[i].a != 0)
+				allPixels[i] = Color.Lerp(allPixels[i], allPixels2[i], allPixels2[i].a / 255f);
 			// Forcing full alpha makes the PNG opaque even where the UI was transparent.
-			allPixels[a].a = 255;
+			allPixels[i].a = 255;
 		}
 
 		actualPhoto.SetPixels32(allPixels);
