@@ -53,13 +53,13 @@ public static class SumClass {
     /// <summary>
     /// Adds the elements in order, so an empty array gives 0.
     /// </summary>
-    public static float Sum(this float[] fun) {
-        var a = 0f;
-        foreach (var item in fun) {
-            a += item;
+    public static float Sum(this float[] values) {
+        var sum = 0f;
+        foreach (var item in values) {
+            sum += item;
         }
 
-        return a;
+        return sum;
     }
 
     public static void SmartAdd(this Dictionary<string, float> dic, string key, float val) {
