@@ -624,8 +624,7 @@ public class DataManagerJersey : MonoBehaviour
 
     public void SetHomeAwayJersey(int jerseyIndex, JerseyType type)
     {
-        var castedType = (int)type;
-        StartCoroutine(SetHAJersey(jerseyIndex, castedType));
+        StartCoroutine(SetHAJersey(jerseyIndex, (int)type));
     }
 
     private IEnumerator SetHAJersey(int jerseyIndex, int type)
